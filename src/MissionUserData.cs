@@ -1,0 +1,63 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// The player's progress on one mission, matched to library data by ident.
+/// </summary>
+public class MissionUserData 
+{
+    public string ident;
+    public MissionStatus status;
+    public float totalAward;
+    public float awardReceived;
+    public float timeConsumed;
+    public int triesCounter;
+    public List<string> subtasksDone;
+
+    public MissionUserData()
+    {
+    }
+
+    public MissionData getMissionLib()
+    {
+        // An empty ident gives null here; a null ident throws instead.
+        if(ident.Length<1)
+        {
+            return null;
+        }
+        Missions mm = GameControl.control.missions;
+        Dictionary<string, MissionData> ddmb = mm.getMissionsLibrary();
+        if (ddmb.ContainsKey(ident))
+        {
+            return ddmb[ident];
+        }
+        return null;
+    }
+
+    public void setFromPersistent(PDMissionUserData pd)
+    {
+        ident = pd.ident;
+        status = pd.status;
+        totalAward = pd.totalAward;
+        awardReceived = pd.awardReceived;
+        timeConsumed = pd.timeConsumed;
+        triesCounter = pd.triesCounter;
+        // The list is shared with the save object, not copied, so a change on either side shows on
+        // both.
+        subtasksDone = pd.subtasksDone;
+    }
+
+    public PDMissionUserData getPersistent()
+    {
+        return new PDMissionUserData()
+        {
+            ident = ident,
+            status = status,
+            totalAward = totalAward,
+            awardReceived = awardReceived,
+            timeConsumed = timeConsumed,
+            triesCounter = triesCounter,
+            subtasksDone = subtasksDone
+        };
+    }
+}
