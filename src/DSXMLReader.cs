@@ -36,4 +36,11 @@ public class DSXMLReader {
 		}
 		return result;
 	}
+	/// <summary>
+	/// Text (or CDATA) of the child element childName; defaultValue when there is no such child.
+	/// </summary>
+	public string getXMLCData(XmlNode mo, string childName, string defaultValue) {
+		XmlNode child = mo.SelectSingleNode(childName);
+		return child != null ? child.InnerText : defaultValue;
+	}
 }

@@ -349,6 +349,11 @@ public class TNode
                     //if we found something, add it
                     if (operand_found)
                     {
+                        if (unary_element_type != TNodeElementType.TNTYPE_NONE)
+                        {
+                            oper = new TNodeNode { op = unary_element_type, element1 = oper };
+                            unary_element_type = TNodeElementType.TNTYPE_NONE;
+                        }
                         //first operand
                         if (current == null)
                         {

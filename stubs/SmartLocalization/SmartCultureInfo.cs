@@ -1,0 +1,10 @@
+// Stand-in for Smart Localization's SmartCultureInfo (SmartLocalization): one entry of the AvailableCultures list.
+namespace SmartLocalization
+{
+	public class SmartCultureInfo
+	{
+		public string languageCode;
+		public string englishName;
+		public string nativeName;
+	}
+}

@@ -1,0 +1,22 @@
+// Stand-in for Unity Analytics (UnityEngine.Analytics): logs each custom event and its fields; sends nothing.
+using System.Collections.Generic;
+
+namespace UnityEngine.Analytics
+{
+	public enum AnalyticsResult
+	{
+		Ok
+	}
+
+	public static class Analytics
+	{
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+		{
+			string log = "Analytics event " + customEventName;
+			foreach (KeyValuePair<string, object> p in eventData)
+				log += "\n  " + p.Key + " = " + p.Value;
+			Debug.Log(log);
+			return AnalyticsResult.Ok;
+		}
+	}
+}

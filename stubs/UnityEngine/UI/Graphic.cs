@@ -1,0 +1,10 @@
+// Stand-in for uGUI's Graphic (UnityEngine.UI): a UI element that keeps its colour and draws nothing.
+namespace UnityEngine.UI
+{
+	public class Graphic : Behaviour
+	{
+		public Color color = Color.white;
+
+		public virtual Texture mainTexture { get { return null; } }
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for uGUI's Text (UnityEngine.UI): a label that keeps its text.
+namespace UnityEngine.UI
+{
+	public class Text : MaskableGraphic
+	{
+		public string text = "";
+	}
+}
