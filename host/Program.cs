@@ -4,17 +4,18 @@ using System.Globalization;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
 {
-	public const string Usage = "commands: wait SECONDS | screen | show NAME | quit";
+	public const string Usage = "commands: wait SECONDS | click NAME | key KEYCODE [SECONDS] | drag NAME DX DY [SECONDS] | tilt X Y | screen | show NAME | quit";
 
 	public static int Main(string[] args)
 	{
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-		Start();
+		Start(Array.IndexOf(args, "--touch") >= 0);
 		string line;
 		while (!Engine.HasQuit && (line = Console.ReadLine()) != null)
 			Command(line);
@@ -23,9 +24,11 @@ public static class Program
 		return 0;
 	}
 
-	// Registers the scenes and loads the first one.
-	public static void Start()
+	// Registers the scenes and loads the first one; touch makes the device a phone (touch screen and accelerometer).
+	public static void Start(bool touch = false)
 	{
+		Input.touchSupported = touch;
+		SystemInfo.supportsAccelerometer = touch;
 		Scenes.Register();
 		Engine.LoadScene("SplashScreen");
 	}
@@ -35,9 +38,19 @@ public static class Program
 		string[] p = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		if (p.Length == 0)
 			return;
-		float seconds;
-		if (p[0] == "wait" && p.Length == 2 && float.TryParse(p[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+		// key and drag last one frame unless a time is given.
+		float seconds = Engine.FrameSeconds, x, y;
+		KeyCode key;
+		if (p[0] == "wait" && p.Length == 2 && Number(p[1], out seconds))
 			Engine.Run(seconds);
+		else if (p[0] == "click" && p.Length >= 2)
+			Click(line.Trim().Substring(5).Trim());
+		else if (p[0] == "key" && (p.Length == 2 || p.Length == 3 && Number(p[2], out seconds)) && !char.IsDigit(p[1][0]) && Enum.TryParse(p[1], true, out key))
+			Key(key, seconds);
+		else if (p[0] == "drag" && (p.Length == 4 || p.Length == 5 && Number(p[4], out seconds)) && Number(p[2], out x) && Number(p[3], out y))
+			Drag(p[1], new Vector2(x, y), seconds);
+		else if (p[0] == "tilt" && p.Length == 3 && Number(p[1], out x) && Number(p[2], out y))
+			Tilt(x, y);
 		else if (p[0] == "screen" && p.Length == 1)
 			Screen();
 		else if (p[0] == "show" && p.Length >= 2)
@@ -46,6 +59,118 @@ public static class Program
 			Engine.Quit();
 		else
 			Console.WriteLine(Usage);
+	}
+
+	static bool Number(string s, out float v)
+	{
+		return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
+	}
+
+	// Frames covering that many seconds, at least one (as Engine.Run and Input.Hold count them).
+	static int Frames(float seconds)
+	{
+		return Math.Max(1, (int)Math.Round(seconds / Engine.FrameSeconds));
+	}
+
+	// The click, then the frame it happens in.
+	static void Click(string name)
+	{
+		GameObject go = Engine.FindActive(name);
+		Button button = go != null ? go.GetComponent<Button>() : null;
+		if (button == null || !button.enabled)
+		{
+			Console.WriteLine("no active button " + name);
+			return;
+		}
+		button.onClick.Invoke();
+		Engine.Step();
+	}
+
+	// The key goes down on the next frame and stays held while the frames of that time run.
+	static void Key(KeyCode key, float seconds)
+	{
+		Input.Hold(key, seconds);
+		Engine.Run(Frames(seconds) * Engine.FrameSeconds);
+	}
+
+	// On-screen sticks and buttons are held at the offset (axes clamped to -1..1) for that long, then released;
+	// a touch area is touched at the screen's centre and the pointer moves by the offset (in pixels) over that time.
+	static void Drag(string name, Vector2 d, float seconds)
+	{
+		GameObject go = Engine.FindActive(name);
+		if (go == null)
+		{
+			Console.WriteLine("no active object " + name);
+			return;
+		}
+		int frames = Frames(seconds);
+		ETCJoystick joystick = go.GetComponent<ETCJoystick>();
+		ETCDPad dpad = go.GetComponent<ETCDPad>();
+		ETCButton button = go.GetComponent<ETCButton>();
+		Behaviour stick = joystick != null ? joystick : dpad != null ? dpad : (Behaviour)button;
+		if (stick != null)
+		{
+			if (!stick.enabled)
+			{
+				Console.WriteLine(name + " is not shown");
+				return;
+			}
+			float ax = Mathf.Clamp(d.x, -1f, 1f), ay = Mathf.Clamp(d.y, -1f, 1f);
+			SetStick(joystick, dpad, button, ax, ay, true);
+			Engine.Run(frames * Engine.FrameSeconds);
+			SetStick(joystick, dpad, button, 0f, 0f, false);
+			return;
+		}
+		TouchArea area = go.GetComponent<TouchArea>();
+		IPointerDownHandler down = go.GetComponent<IPointerDownHandler>();
+		if (area == null && down == null)
+		{
+			Console.WriteLine(name + " takes no drags");
+			return;
+		}
+		PointerEventData data = new PointerEventData();
+		data.position = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+		Input.mousePosition = data.position;
+		if (down != null)
+			down.OnPointerDown(data);
+		if (area != null)
+			area.onTouch.Invoke();
+		Vector2 step = d / frames;
+		for (int i = 0; i < frames && !Engine.HasQuit; i++)
+		{
+			Input.mousePosition = Input.mousePosition + (Vector3)step;
+			data.position = Input.mousePosition;
+			if (area != null)
+				area.onMove.Invoke(step);
+			Engine.Step();
+		}
+		IPointerUpHandler up = go.GetComponent<IPointerUpHandler>();
+		if (up != null)
+			up.OnPointerUp(data);
+	}
+
+	static void SetStick(ETCJoystick joystick, ETCDPad dpad, ETCButton button, float x, float y, bool pressed)
+	{
+		if (joystick != null)
+		{
+			joystick.axisX = x;
+			joystick.axisY = y;
+		}
+		if (dpad != null)
+		{
+			dpad.axisX = x;
+			dpad.axisY = y;
+		}
+		if (button != null)
+			button.pressed = pressed;
+	}
+
+	static void Tilt(float x, float y)
+	{
+		if (SystemInfo.supportsAccelerometer)
+			Input.acceleration = new Vector3(x, y, 0f);
+		else
+			Console.WriteLine("no accelerometer (start with --touch)");
 	}
 
 	static string TextOf(Component c)
@@ -59,14 +184,14 @@ public static class Program
 		return null;
 	}
 
-	// The scene's name, then every shown text with its object's name.
+	// The scene's name, then every shown text (not empty, not faded out) with its object's name.
 	static void Screen()
 	{
 		Console.WriteLine("scene " + Engine.CurrentScene);
 		foreach (Graphic g in Engine.FindAll<Graphic>())
 		{
 			string text = TextOf(g);
-			if (text != null && g.enabled)
+			if (!string.IsNullOrEmpty(text) && g.enabled && g.color.a > 0f)
 				Console.WriteLine("  " + g.gameObject.name + ": " + text);
 		}
 	}

@@ -8,6 +8,11 @@ public static partial class Scenes
 	public static void Register()
 	{
 		Engine.RegisterScene("SplashScreen", SplashScreen);
+		Engine.RegisterScene("StartMenu", StartMenu);
+		RegisterPrefabs();
+		Engine.RegisterScene("SelectLevelScene", SelectLevelScene);
+		Engine.RegisterScene("SceneAsteroid", SceneAsteroid);
+		RegisterAsteroidPrefabs();
 	}
 
 	// A UI object with a RectTransform under parent (local pose kept).

@@ -1,20 +1,30 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 // Starts the game as the player does (the host's scenes, a fresh save folder) and runs the player's commands,
 // returning what they print.
 public static class Play
 {
-	public static void Start(bool touch = false)
+	// keepSave starts again on the last start's save folder (its save file and PlayerPrefs), as the next launch does.
+	public static void Start(bool touch = false, bool keepSave = false)
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
 		Engine.Reset();
 		GameControl.control = null;
-		Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Engine.DataPath = Path.Combine(Path.GetDirectoryName(Here()), "..", "Assets");
+		if (!keepSave)
+			Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Run(() => Program.Start(touch));
+	}
+
+	// This file's path, to find the repository's Assets from the test's output folder.
+	static string Here([CallerFilePath] string path = "")
+	{
+		return path;
 	}
 
 	// Runs commands, one a line, and returns what they printed.
