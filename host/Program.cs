@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 public static class Program
 {
-	public const string Usage = "commands: wait SECONDS | click NAME | key KEYCODE [SECONDS] | drag NAME DX DY [SECONDS] | tilt X Y | screen | show NAME | quit";
+	public const string Usage = "commands: wait SECONDS | click NAME | key KEYCODE[+KEYCODE] [SECONDS] | drag NAME DX DY [SECONDS] | tilt X Y | screen | show NAME | quit";
 
 	public static int Main(string[] args)
 	{
@@ -40,13 +40,13 @@ public static class Program
 			return;
 		// key and drag last one frame unless a time is given.
 		float seconds = Engine.FrameSeconds, x, y;
-		KeyCode key;
+		KeyCode[] keys;
 		if (p[0] == "wait" && p.Length == 2 && Number(p[1], out seconds))
 			Engine.Run(seconds);
 		else if (p[0] == "click" && p.Length >= 2)
 			Click(line.Trim().Substring(5).Trim());
-		else if (p[0] == "key" && (p.Length == 2 || p.Length == 3 && Number(p[2], out seconds)) && !char.IsDigit(p[1][0]) && Enum.TryParse(p[1], true, out key))
-			Key(key, seconds);
+		else if (p[0] == "key" && (p.Length == 2 || p.Length == 3 && Number(p[2], out seconds)) && Keys(p[1], out keys))
+			Key(keys, seconds);
 		else if (p[0] == "drag" && (p.Length == 4 || p.Length == 5 && Number(p[4], out seconds)) && Number(p[2], out x) && Number(p[3], out y))
 			Drag(p[1], new Vector2(x, y), seconds);
 		else if (p[0] == "tilt" && p.Length == 3 && Number(p[1], out x) && Number(p[2], out y))
@@ -87,9 +87,23 @@ public static class Program
 	}
 
 	// The key goes down on the next frame and stays held while the frames of that time run.
-	static void Key(KeyCode key, float seconds)
+	// KEYCODE, or several held together joined by '+' (LeftShift+P).
+	static bool Keys(string names, out KeyCode[] keys)
 	{
-		Input.Hold(key, seconds);
+		string[] n = names.Split('+');
+		keys = new KeyCode[n.Length];
+		for (int i = 0; i < n.Length; i++)
+		{
+			if (n[i].Length == 0 || char.IsDigit(n[i][0]) || !Enum.TryParse(n[i], true, out keys[i]))
+				return false;
+		}
+		return true;
+	}
+
+	static void Key(KeyCode[] keys, float seconds)
+	{
+		foreach (KeyCode key in keys)
+			Input.Hold(key, seconds);
 		Engine.Run(Frames(seconds) * Engine.FrameSeconds);
 	}
 

@@ -1,5 +1,4 @@
 // The star map scene (SelectLevelScene): SelectLevelController on the main camera with every object its fields name.
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -30,9 +29,6 @@ public static partial class Scenes
 
 		// Asteroids are placed around this centre; their arrows go under followers.
 		slc.missionDialogObjectCenter = Ui("MissionDialogObjectCenter", ct);
-		slc.mission2DialogObjectCenter = slc.missionDialogObjectCenter;
-		slc.mission3DialogObjectCenter = slc.missionDialogObjectCenter;
-		slc.mission4DialogObjectCenter = slc.missionDialogObjectCenter;
 		slc.asteroidGroup = Ui("AsteroidGroup", ct);
 		slc.followers = Ui("Followers", ct);
 		slc.asteroidPrefab = Engine.BuildPrefab(AsteroidCell);
@@ -90,7 +86,6 @@ public static partial class Scenes
 		EquipmentControlPanel ecp = slc.equipmentControlPanel.AddComponent<EquipmentControlPanel>();
 		ecp.parentCanvas = canvas;
 		ecp.btnClickSound = slc.btnClickSound;
-		ecp.panelTexts = new GameObject[0];
 
 		slc.inventoryControlPanel = Ui("InventoryControlPanel", ct);
 		slc.inventoryControlPanel.SetActive(false);

@@ -257,7 +257,7 @@ public class StarMapTests
 		// Escape opens the pause window; Escape while it is open leaves for the start menu.
 		Play.Do("click PlayGameBtn", "wait 1", "key Escape");
 		Assert.True(Shown("PauseWindow"));
-		Assert.Contains("scene StartMenu", Play.Do("wait 0.1", "key Escape", "wait 1", "screen"));
+		Assert.Contains("scene StartMenu", Play.Do("key Escape", "wait 1", "screen"));
 
 		Assert.Contains("scene StartMenu", Play.Do("click PlayGameBtn", "wait 1", "click PauseMenuBtn", "click MainMenuBtn", "wait 1", "screen"));
 
@@ -269,16 +269,12 @@ public class StarMapTests
 	public void ShiftPAndShiftOChangeThePlayersLevel()
 	{
 		Map();
-		Input.Hold(KeyCode.LeftShift, 0.2f);
-		Input.Hold(KeyCode.P, 0.05f);
-		string s = Play.Do("wait 0.2", "click Asteroid_level1-4small", "screen");
+		string s = Play.Do("key LeftShift+P", "wait 0.1", "click Asteroid_level1-4small", "screen");
 		Assert.Equal(2, PD.currentLevel);
 		Assert.Contains("CurrentLevelText: 2", s);
 		Assert.Contains("Mission2DialogText: Titanis", s);
 
-		Input.Hold(KeyCode.RightShift, 0.2f);
-		Input.Hold(KeyCode.O, 0.05f);
-		Play.Do("wait 0.2");
+		Play.Do("key RightShift+O");
 		Assert.Equal(1, PD.currentLevel);
 	}
 

@@ -25,8 +25,6 @@ namespace UnityEngine
 			s_Down.Clear();
 			foreach (KeyCode key in new List<KeyCode>(s_Held.Keys))
 			{
-				if (s_Pending.ContainsKey(key))
-					continue;
 				if (--s_Held[key] <= 0)
 					s_Held.Remove(key);
 			}
