@@ -34,7 +34,7 @@ public class ItemSubPanel : MonoBehaviour
 
 	/// <summary>
 	/// Sizes are in virtual pixels of parentCanvas's VirtualPixelCanvas: columns cells across, as
-	/// tall as the main panel, the bottom cell row kept for the description.
+	/// tall as the main panel, and the description in a row under it.
 	/// </summary>
 	public void DrawPanel(int columns, GameObject parentCanvas, Vector2 panelSize, Vector2 cellSize, Vector2 itemSize)
 	{
@@ -55,9 +55,9 @@ public class ItemSubPanel : MonoBehaviour
 		float left = mainRect.x + mainRect.width;
 		float bottom = mainRect.y;
 		vpc.setElementRelativePosition(gameObject, new Vector2(left, bottom), new Vector2(columns * cellSize.x, panelSize.y));
-		vpc.setElementRelativePosition(infoText, new Vector2(left, bottom), new Vector2(columns * cellSize.x, cellSize.y));
+		vpc.setElementRelativePosition(infoText, new Vector2(left, bottom - cellSize.y), new Vector2(columns * cellSize.x, cellSize.y));
 
-		int rows = Mathf.Max(1, Mathf.FloorToInt(panelSize.y / cellSize.y) - 1);
+		int rows = Mathf.Max(1, Mathf.FloorToInt(panelSize.y / cellSize.y));
 		List<int> itemIds = GameControl.control.playerData.inventory.getEquipment(rows * columns);
 		if (!itemIds.Contains(selectedItem))
 			selectedItem = 0;
@@ -84,11 +84,16 @@ public class ItemSubPanel : MonoBehaviour
 		DrawPanel(columns, parentCanvas, panelSize, cellSize, itemSize);
 	}
 
+	// A click selects an item and shows its details; a click on the selected item uses it, as the main panel's cells do.
 	public void OnItemClick(PanelItemController item)
 	{
-		if (item.itemId > 0)
+		if (item.itemId <= 0)
+			return;
+		if (item.itemId == selectedItem)
+			parentMainPanel.GetComponent<EquipmentPanelController>().FastPanelItemClick(item);
+		else
 		{
-			selectedItem = item.itemId == selectedItem ? 0 : item.itemId;
+			selectedItem = item.itemId;
 			RefreshSubPanel();
 		}
 	}

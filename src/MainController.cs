@@ -327,7 +327,7 @@ public class MainController : MonoBehaviour
 
 	/// <summary>
 	/// The start of the mission: an empty cargo bay, and every item of the inventory prepared
-	/// (charges refilled, the lamp hooked to PeripheralUpdate) and its toggle state applied.
+	/// (charges refilled, the lamp hooked to PeripheralUpdate) and its toggle state applied, then shown.
 	/// </summary>
 	void prepareDevices()
 	{
@@ -339,5 +339,7 @@ public class MainController : MonoBehaviour
 			ii.con.Prepare();
 			ii.con.UpdateStatus();
 		}
+		// The fast panel shows the refilled charges.
+		Camera.main.GetComponent<MainScene>().controlPanel.GetComponent<ControlPanelController>().ShowFastPanel();
 	}
 }

@@ -725,6 +725,7 @@ public class MainScene : MonoBehaviour
 			// Подключаем обработчики событий
 			AttachHandlers();
 			SetMusicVolume();
+			ShowControls();
 		}
 		else
 		{

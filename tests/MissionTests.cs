@@ -11,16 +11,11 @@ public class MissionTests
 	static MainController Ship { get { return Scene.character.GetComponent<MainController>(); } }
 	static MissionScenarioController Mission { get { return Scene.missionScenario; } }
 
-	// From the start menu through the star map: the first mission is taken and started; the items of panel (idents) it
-	// puts on the fast panel first (the game itself never changes it). The ship has landed when it returns.
-	static void StartMission(bool touch = false, params string[] panel)
+	// From the start menu through the star map: the first mission is taken and started. The ship has landed when it returns.
+	static void StartMission(bool touch = false)
 	{
 		Play.Start(touch);
-		Play.Do("wait 4");
-		PlayerInventory inv = GameControl.control.playerData.inventory;
-		for (int i = 0; i < panel.Length; i++)
-			inv.setPanelItem(i, inv.FindFirstItemByIdent(panel[i], InvItemPlace.Inventory));
-		Play.Do("click PlayGameBtn", "wait 1", "click ExploreMissionBtn", "wait 0.5", "click StartMissionBtn", "wait 8");
+		Play.Do("wait 4", "click PlayGameBtn", "wait 1", "click ExploreMissionBtn", "wait 0.5", "click StartMissionBtn", "wait 8");
 	}
 
 	// Puts the ship there at rest (y -53.4 is just over the floor).
@@ -181,23 +176,25 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void LaserCargoBayAndProtonEngineWorkFromTheFastPanel()
+	public void LaserCargoBayAndProtonEngineWorkFromTheInfoPanel()
 	{
-		StartMission(false, "laser-cannon", "small-cargo-bay", "proton-engine", "nuclear-miner");
+		StartMission();
+		// An item of the info sub-panel is used by clicking it once selected.
+		Play.Do("click Btn_OpenInfoPanel", "wait 0.5");
 		// With the proton engine the controls ask for a speed and the engines hold it: untouched, the ship hovers.
-		Play.Do("click Fast_proton-engine", "key UpArrow 0.5", "wait 1");
+		Play.Do("click Item_proton-engine", "click Item_proton-engine", "key UpArrow 0.5", "wait 1");
 		float y = ShipY;
 		Assert.True(y > -52f);
 		Play.Do("wait 2");
 		Assert.Equal(y, ShipY, 0);
 
 		// The cargo bay drops a barrel, which falls to the floor.
-		Play.Do("click Fast_small-cargo-bay", "wait 2");
+		Play.Do("click Item_small-cargo-bay", "click Item_small-cargo-bay", "wait 2");
 		Assert.Contains("LiveBarrel(Clone) at (10, -53.5", Play.Do("show LiveBarrel(Clone)"));
 
 		// The laser fires where the screen is tapped (the touch pad's centre: above the ship, here the ceiling).
 		MoveShip(20f, -6f);
-		Play.Do("click Fast_laser-cannon", "wait 1", "drag MainTouchpad 0 0", "wait 0.3");
+		Play.Do("click Item_laser-cannon", "click Item_laser-cannon", "wait 1", "drag MainTouchpad 0 0", "wait 0.3");
 		Assert.Equal(1, Count<LaserRayController>());
 		Assert.Equal(1, Count<LaserBoomController>());
 		Play.Do("wait 2");
