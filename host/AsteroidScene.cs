@@ -125,14 +125,19 @@ public static partial class Scenes
 		ms.controlPanel.SetActive(true);
 	}
 
-	// The ship: body, outline, lamp light, fuel and energy bars.
+	// The ship: body, outline, lamp light, fuel and energy bars. The outline stands on two legs, so a charge dropped
+	// one unit below the ship's centre (NuclearMiner) from a landed ship falls between them onto the ground.
 	static GameObject Ship(Transform canvas)
 	{
 		GameObject go = new GameObject("Ship");
 		go.SetActive(false);
 		go.AddComponent<SpriteRenderer>();
 		go.AddComponent<Rigidbody2D>();
-		go.AddComponent<PolygonCollider2D>().points = new Vector2[] { new Vector2(-1f, -0.5f), new Vector2(1f, -0.5f), new Vector2(0.5f, 0.75f), new Vector2(-0.5f, 0.75f) };
+		go.AddComponent<PolygonCollider2D>().points = new Vector2[]
+		{
+			new Vector2(-1.2f, -1.3f), new Vector2(-1f, -1.3f), new Vector2(-0.8f, -0.5f), new Vector2(0.8f, -0.5f),
+			new Vector2(1f, -1.3f), new Vector2(1.2f, -1.3f), new Vector2(0.5f, 0.75f), new Vector2(-0.5f, 0.75f)
+		};
 		MainController mc = go.AddComponent<MainController>();
 		mc.lightInHands = Ui("LightInHands", go.transform);
 		mc.lightInHands.AddComponent<SFLight>().enabled = false;
@@ -282,8 +287,8 @@ public static partial class Scenes
 		RectTransform sub = (RectTransform)ep.parentSubPanel.transform;
 		sub.anchorMin = Vector2.zero;
 		sub.anchorMax = new Vector2(1f, 1f);
-		// Its cells act as the fast panel's: MainScene plays the action's sound on the clicked cell's FPanelItemController.
-		ep.panelItemPrefab = Engine.BuildPrefab(() =>
+		// Its cells and the info sub-panel's act as the fast panel's: MainScene plays the action's sound on the clicked cell's FPanelItemController.
+		GameObject cellPrefab = Engine.BuildPrefab(() =>
 		{
 			GameObject cell = PanelItemCell();
 			FPanelItemController f = cell.AddComponent<FPanelItemController>();
@@ -292,11 +297,12 @@ public static partial class Scenes
 			f.soundCantActivate = clickSound;
 			return cell;
 		});
+		ep.panelItemPrefab = cellPrefab;
 		ep.itemsSubPanelPrefab = Engine.BuildPrefab(() =>
 		{
 			GameObject p = Ui("ItemSubPanel", null);
 			ItemSubPanel isp = p.AddComponent<ItemSubPanel>();
-			isp.panelItemPrefab = Engine.BuildPrefab(PanelItemCell);
+			isp.panelItemPrefab = cellPrefab;
 			isp.infoText = TmpLabel("ItemInfoText", p.transform, "");
 			return p;
 		});

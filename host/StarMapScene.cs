@@ -19,7 +19,7 @@ public static partial class Scenes
 		slc.parentCanvas = canvas;
 
 		GameObject sounds = new GameObject("Sounds");
-		slc.menuMusic = Sound("MenuMusic", sounds.transform, 60f);
+		slc.menuMusic = Sound("MenuMusic", sounds.transform);
 		slc.moneyAudio1 = Sound("MoneyAudio1", sounds.transform);
 		slc.moneyAudio2 = Sound("MoneyAudio2", sounds.transform);
 		slc.timer1 = Sound("Timer1", sounds.transform);

@@ -6,14 +6,6 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-	// A page: a full-screen UI object.
-	static GameObject Page(string name)
-	{
-		GameObject page = Ui(name, null);
-		((RectTransform)page.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
-		return page;
-	}
-
 	// A Button whose caption is a Text on the same object.
 	static GameObject TextButton(string name, Transform parent, Object target, string method, string text)
 	{
@@ -69,12 +61,11 @@ public static partial class Scenes
 		go.SetActive(false);
 		StartMenuScript menu = go.AddComponent<StartMenuScript>();
 		menu.backgroundCamera = backgroundCamera;
-		menu.menuMusic = Sound("MenuMusic", go.transform, 60f);
-		menu.menuMusic.GetComponent<AudioSource>().isPlaying = true;
-		menu.buttonSound1 = Sound("ClickSound", go.transform, 0.2f);
+		menu.menuMusic = Sound("MenuMusic", go.transform);
+		menu.buttonSound1 = Sound("ClickSound", go.transform);
 
 		// Main page: three menu items drawn in the chosen language, the store and the exit.
-		GameObject main = Page("MainCanvas");
+		GameObject main = Ui("MainCanvas", null);
 		menu.mainCanvas = main;
 		string[] items = { "PlayGameBtn", "SettingsBtn", "ShowIntroBtn" };
 		string[] keys = { "MainMenu.Play", "MainMenu.Settings", "MainMenu.Intro" };
@@ -96,7 +87,7 @@ public static partial class Scenes
 		};
 
 		// Settings page: `[[key]]` templates the script fills, icons and the comments.
-		GameObject settings = Page("SettingsCanvas");
+		GameObject settings = Ui("SettingsCanvas", null);
 		Transform st = settings.transform;
 		menu.settingsCanvas = settings;
 		menu.settingsTexts = new GameObject[]
@@ -125,7 +116,7 @@ public static partial class Scenes
 		menu.resetDataSettingsComment = Comment("ResetDataComment", st);
 
 		// Intro page: the long text (one per language) scrolls over two background screens.
-		GameObject intro = Page("IntroCanvas");
+		GameObject intro = Ui("IntroCanvas", null);
 		menu.introCanvas = intro;
 		menu.backgroundScreen1 = Ui("BackgroundScreen1", intro.transform);
 		menu.backgroundScreen1.AddComponent<Image>();
@@ -138,7 +129,7 @@ public static partial class Scenes
 		Localized(TextButton("IntroExitBtn", intro.transform, menu, "IntroExitBtn", ""), "Intro.Back");
 
 		// About page: templates with {build}.
-		GameObject about = Page("AboutCanvas");
+		GameObject about = Ui("AboutCanvas", null);
 		menu.aboutCanvas = about;
 		GameObject header = Label("AboutHeader", about.transform, "[[About.Header]]");
 		menu.longTextAbout = Label("LongTextAbout", about.transform, "[[About.Text]]");
@@ -151,7 +142,7 @@ public static partial class Scenes
 		};
 
 		// The drag area over the intro and about pages.
-		GameObject touch = Page("TouchArea");
+		GameObject touch = Ui("TouchArea", null);
 		TouchArea area = touch.AddComponent<TouchArea>();
 		area.onTouch.AddPersistentListener(menu, "OnIntroSlideTouch");
 		area.onMove.AddListener(menu.OnIntroSlideMove);

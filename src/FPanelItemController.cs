@@ -13,7 +13,6 @@ public class FPanelItemController : MonoBehaviour
 	public event OnClickHandler OnClick;
 
 	public int itemId;
-	public PanelItemPlaceType placeType;
 
 	// Children filled by the prefab: icon (Image), lbAmount (TextMeshProUGUI), toggledMark.
 	public GameObject icon;
@@ -38,7 +37,6 @@ public class FPanelItemController : MonoBehaviour
 	public void SetData(int itemId, Vector2 center, Vector2 size, PanelItemPlaceType placeType)
 	{
 		this.itemId = itemId;
-		this.placeType = placeType;
 
 		RectTransform rt = GetComponent<RectTransform>();
 		rt.anchorMin = new Vector2(0.5f, 0.5f);
@@ -54,8 +52,7 @@ public class FPanelItemController : MonoBehaviour
 		amount.text = string.Empty;
 		if (ii != null)
 		{
-			GameTile tile = ii.getLibItem().icon;
-			sprite = tile != null ? tile.TileSprite : null;
+			sprite = ii.icon;
 			if (ii.is_grouping)
 			{
 				amount.font = ii.amount > 1 ? fontAssetWhite : fontAssetLow;

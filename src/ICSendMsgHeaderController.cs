@@ -12,11 +12,10 @@ public class ICSendMsgHeaderController : MonoBehaviour
 
 	public void RenderMessage(int questionsCount, float top)
 	{
-		bool ru = GameControl.control.getCurrentLanguage() == "ru";
 		if (questionsCount > 0)
-			headerText.text = (ru ? "Спросить" : "Ask") + " (" + questionsCount + "):";
+			headerText.text = GameControl.control.GetBestTranslatedPart("Ask|Спросить") + " (" + questionsCount + "):";
 		else
-			headerText.text = ru ? "Нет вопросов" : "No questions";
+			headerText.text = GameControl.control.GetBestTranslatedPart("No questions|Нет вопросов");
 		totalHeight = height;
 		transform.localPosition = new Vector3(0, -top, 0);
 	}

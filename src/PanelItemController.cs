@@ -52,8 +52,7 @@ public class PanelItemController : MonoBehaviour
 		Sprite sprite = null;
 		if (ii != null)
 		{
-			GameTile tile = ii.getLibItem().icon;
-			sprite = tile != null ? tile.TileSprite : null;
+			sprite = ii.icon;
 			if (ii.is_grouping)
 				amount = string.Format("{0:D}", ii.amount);
 			if (ii.is_upgradable && ii.upgradeLevel > 0)

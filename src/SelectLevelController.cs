@@ -991,7 +991,7 @@ public class SelectLevelController : MonoBehaviour
         btnClickSound.GetComponent<AudioSource>().Play();
         // Time.timeScale is reset here because Unity keeps it across scene loads.
         Time.timeScale = 1;
-        pauseWindow.SetActive(false);
+        ActivatePanel(SLCPanel.Asteroids, false, true);
 
     }
 

@@ -37,8 +37,7 @@ public class StoreItemController : MonoBehaviour
 		string price = string.Empty;
 		if (si != null)
 		{
-			GameTile tile = si.getLibItem().icon;
-			sprite = tile != null ? tile.TileSprite : null;
+			sprite = si.icon;
 			if (si.num > 1)
 				amount = string.Format("{0:D}", si.num);
 			// Floored as the store charges it.

@@ -83,7 +83,6 @@ public enum InvItemProperty
 [System.Flags]
 public enum InvItemPlace
 {
-	None = 0,
 	Inventory = 1
 }
 

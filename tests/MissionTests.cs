@@ -1,15 +1,24 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The mission scene (issue 8), played through the host's commands on the game's data (map mission1):
-// landing zone lz1 at (10, -52) with the ship resting on the floor at y -53.5, drop zone dz1 at (21, -52),
-// barrel at (3, -53), hint1 at (15, -50), the area "field" (x 26..40) round spawn1, the area "cave" beyond x 54.
+// The mission scene (issue 8), played through the host's commands on the game's data (map mission1), the ship flown
+// with the arrow keys as a player flies it. On the floor (y -54): the barrel at x 4, the landing zone lz1 at x 10 (the
+// ship stands there at y -52.7), hint1 at x 15, the drop zone dz1 over x 18..24. The area "field" over x 26..40 holds
+// the crystals of spawn1 at (30, -48) and (36, -48) and of spawn2 at (33, -44); a cache of 22 batteries floats at
+// (4, -40); the area "cave" lies beyond the wall at x 52..54, whose top is at y -30.
 public class MissionTests
 {
+	// Cruising heights: clear of the floor and below the crystals; above the wall.
+	const float Low = -51f;
+	const float High = -26f;
+
 	static MainScene Scene { get { return Camera.main.GetComponent<MainScene>(); } }
 	static MainController Ship { get { return Scene.character.GetComponent<MainController>(); } }
 	static MissionScenarioController Mission { get { return Scene.missionScenario; } }
+	static float ShipY { get { return ShipAt().y; } }
 
 	// From the start menu through the star map: the first mission is taken and started. The ship has landed when it returns.
 	static void StartMission(bool touch = false)
@@ -18,51 +27,99 @@ public class MissionTests
 		Play.Do("wait 4", "click PlayGameBtn", "wait 1", "click ExploreMissionBtn", "wait 0.5", "click StartMissionBtn", "wait 8");
 	}
 
-	// Puts the ship there at rest (y -53.4 is just over the floor).
-	static void MoveShip(float x, float y)
+	// Where the ship is, as `show Ship` prints it.
+	static Vector2 ShipAt()
 	{
-		Ship.setPosition(new Vector2(x, y));
-		Scene.character.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+		Match m = Regex.Match(Play.Do("show Ship"), @"Ship at \(([-\d.]+), ([-\d.]+)");
+		return new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
 	}
 
-	static float ShipY { get { return Ship.transform.position.y; } }
+	// Flies the ship with the arrow keys, looking at it every 0.1 s: to (x, y), held there until slow, or with land, on
+	// down to the ground below x. Stops when the ship is out of the player's hands, or once the frames print until.
+	// Returns what the frames printed.
+	static string FlyTo(float x, float y, bool land = false, string until = null)
+	{
+		string log = "", keys = "";
+		Vector2 at = ShipAt();
+		int still = 0;
+		for (int i = 0; i < 900 && Ship.shipIsActive; i++)
+		{
+			log += Play.Do(keys.Length > 0 ? "key " + keys + " 0.1" : "wait 0.1");
+			if (until != null && log.Contains(until))
+				break;
+			Vector2 now = ShipAt();
+			float vx = (now.x - at.x) / 0.1f, vy = (now.y - at.y) / 0.1f;
+			at = now;
+			bool over = Mathf.Abs(x - at.x) < (land ? 1f : 0.6f) && Mathf.Abs(vx) < 1f;
+			float dy = (land && over ? -100f : y) - at.y;
+			if (!land && over && Mathf.Abs(dy) < 0.6f && Mathf.Abs(vy) < 1f)
+				break;
+			still = land && over && vy == 0f ? still + 1 : 0;
+			if (still == 2)
+				break;
+			// The speeds wanted; the engines answer late, so a key is pressed only when far off, and a side engine
+			// still pushes for a while after its key is let go.
+			float wx = Mathf.Clamp((x - at.x) * 0.8f, -3f, 3f), wy = Mathf.Clamp(dy * 0.8f, -2f, 2.5f);
+			vx += keys.Contains("RightArrow") ? 1.5f : keys.Contains("LeftArrow") ? -1.5f : 0f;
+			keys = vx < wx - 0.8f ? "RightArrow" : vx > wx + 0.8f ? "LeftArrow" : "";
+			string up = vy < wy - 0.5f ? "UpArrow" : vy > wy + 2.5f ? "DownArrow" : "";
+			keys += keys.Length > 0 && up.Length > 0 ? "+" + up : up;
+		}
+		return log;
+	}
+
+	static string Land(float x)
+	{
+		return FlyTo(x, Low, true);
+	}
 
 	static int Count<T>()
 	{
 		return new List<T>(Engine.FindAll<T>()).Count;
 	}
 
-	// Over the drop zone the ship drops a charge from the fast panel; the charge lands and the zone is mined.
-	static string MineDropZone()
+	static int Count(string log, string text)
 	{
-		MoveShip(21f, -51f);
-		return Play.Do("click Fast_nuclear-miner", "wait 3");
+		return Regex.Matches(log, Regex.Escape(text)).Count;
 	}
 
-	// The ship moves over each crystal in turn, then down to the floor.
-	static string CollectCrystals()
+	static HashSet<ScenarioTextNotification> Shown()
 	{
-		string log = "";
-		foreach (CollectableItem ci in new List<CollectableItem>(Engine.FindAll<CollectableItem>()))
-		{
-			MoveShip(ci.transform.position.x, ci.transform.position.y);
-			log += Play.Do("wait 0.2");
-		}
-		MoveShip(33f, -53.4f);
-		return log + Play.Do("wait 1");
+		return new HashSet<ScenarioTextNotification>(Engine.FindAll<ScenarioTextNotification>());
 	}
 
-	// Alerts showing that text.
-	static int Alerts(string text)
+	// The texts of the alerts that came up since those shown then (an alert's text appears 0.2 s after it).
+	static string AlertsSince(HashSet<ScenarioTextNotification> shown)
 	{
-		int n = 0;
+		Play.Do("wait 0.5");
+		string texts = "";
 		foreach (ScenarioTextNotification stn in Engine.FindAll<ScenarioTextNotification>())
 		{
-			if (stn.textObject.GetComponent<UnityEngine.UI.Text>().text.Contains(text))
-				n++;
+			if (!shown.Contains(stn))
+				texts += stn.textObject.GetComponent<UnityEngine.UI.Text>().text + "\n";
 		}
-		return n;
+		return texts;
 	}
+
+	// Lands in the drop zone and drops a charge from the fast panel; it falls between the ship's legs and the zone is mined.
+	static string MineDropZone()
+	{
+		return Land(21f) + Play.Do("click Fast_nuclear-miner", "wait 3");
+	}
+
+	// Over both segments of spawn1, then over spawn2, whose crystal is the last.
+	static string CollectCrystals(string until = null)
+	{
+		return FlyTo(30f, -48f) + FlyTo(36f, -48f) + FlyTo(33f, -44f, false, until);
+	}
+
+	// Up over the wall into the cave.
+	static string FlyIntoCave(string until = null)
+	{
+		return FlyTo(ShipAt().x, High) + FlyTo(57f, High, false, until);
+	}
+
+	static MissionReportController Report { get { return Scene.missionReportController.GetComponent<MissionReportController>(); } }
 
 	// ---- jobs ----
 
@@ -72,33 +129,39 @@ public class MissionTests
 		Play.Start();
 		string log = Play.Do("wait 4", "click PlayGameBtn", "wait 1", "click ExploreMissionBtn", "wait 0.5", "click StartMissionBtn", "wait 0.5");
 		Assert.Equal("SceneAsteroid", Engine.CurrentScene);
-		Assert.Contains("Total 12 scenario records added.", log);
+		Assert.Contains("Total 13 scenario records added.", log);
 		Assert.Contains("Trigger Event: Mission.Initialize", log);
 		Assert.NotEmpty(Engine.FindAll<SFPolygon>());
-		Assert.Equal(3, Count<CollectableItem>());
+		Assert.Equal(3 + 22, Count<CollectableItem>());
 		Assert.Equal(4, Mission.subtasks.Count);
 		Assert.Contains("NotificationText: Stand by for landing", Play.Do("wait 0.5", "screen"));
 		Assert.False(Ship.shipIsActive);
 		log = Play.Do("wait 7");
 		Assert.Contains("Trigger Event: lz1.ShipReceived", log);
 		Assert.True(Ship.shipIsActive);
-		Assert.Contains("Ship at (10, -53.5, 0)", Play.Do("wait 1", "show Ship"));
+		Assert.Contains("Ship at (10, -52.7, 0)", Play.Do("wait 1", "show Ship"));
 	}
 
 	[Fact]
-	public void ShipFliesWithArrowKeysUnderGravitySpendingFuel()
+	public void ShipFliesWithArrowKeysUnderGravitySpendingFuelAndTheBarrelRefuelsIt()
 	{
 		StartMission();
 		Play.Do("key UpArrow 0.3");
-		Assert.True(ShipY > -53.4f);
-		Assert.True(Ship.fuelLevel < 1f);
+		Assert.True(ShipY > -52.6f);
 		Play.Do("key RightArrow 0.2", "wait 0.5");
-		Assert.True(Ship.transform.position.x > 10.5f);
+		Assert.True(ShipAt().x > 10.5f);
 		float y = ShipY;
-		Play.Do("wait 2");
+		Play.Do("wait 1");
 		Assert.True(ShipY < y);
-		Assert.True(Ship.shipIsActive);
 		Assert.DoesNotContain("FuelBarText: 100 / 100", Play.Do("screen"));
+
+		// Flown to the barrel and set down softly: the barrel pours in fuel up to 98%.
+		string log = Land(4f);
+		Assert.DoesNotContain("wrecked", log);
+		Assert.True(Ship.shipIsActive);
+		Play.Do("wait 2");
+		Assert.Contains("FuelBarText: 98 / 100", Play.Do("screen"));
+		Assert.Contains("FuelGauge at (4, -53, -10.1) scale (1, 0.", Play.Do("show FuelGauge"));
 	}
 
 	[Fact]
@@ -107,22 +170,22 @@ public class MissionTests
 		StartMission(true);
 		Assert.Equal(GameControllerDevice.JoystickArrowKeys, GameControl.control.currentControllerDevice);
 		Play.Do("drag MainDPad 0 1 0.3");
-		Assert.True(ShipY > -53.4f);
+		Assert.True(ShipY > -52.6f);
 		Play.Do("wait 2");
 
 		Assert.Contains("sprite joystick-icon", Play.Do("click ChangeControls", "show ChangeControls"));
 		Assert.Equal("MainDPad is not shown", Play.Do("drag MainDPad 0 1 0.3").Trim());
 		Play.Do("drag MainJoystick 0 1 0.3");
-		Assert.True(ShipY > -53.4f);
+		Assert.True(ShipY > -52.6f);
 		Play.Do("wait 2");
 
 		// The touch pad's drag sets a speed the ship keeps, then holds it still.
 		Assert.Contains("sprite touchpad-icon", Play.Do("click ChangeControls", "show ChangeControls"));
 		Play.Do("drag MainTouchpad 0 300 0.5", "wait 1");
-		Assert.True(ShipY > -53f);
+		Assert.True(ShipY > -52.2f);
 		float y = ShipY;
 		Play.Do("wait 1");
-		Assert.Equal(y, ShipY, 0);
+		Assert.InRange(ShipY, y - 0.3f, y + 0.3f);
 
 		Assert.Contains("sprite tilt-control-icon", Play.Do("click ChangeControls", "show ChangeControls"));
 		Play.Do("tilt 0 1", "wait 0.3", "tilt 0 0");
@@ -135,29 +198,21 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void BarrelRefuelsTheShip()
-	{
-		StartMission();
-		Ship.setFuel(0.5f);
-		MoveShip(3f, -53.4f);
-		Play.Do("wait 2");
-		Assert.Equal(0.7f, Ship.fuelLevel, 1);
-	}
-
-	[Fact]
 	public void FastPanelCellsUseFuelEnergyLampAndMiner()
 	{
 		StartMission();
-		Ship.setFuel(0.5f);
+		Play.Do("key UpArrow 0.3", "wait 3");
+		float fuel = Ship.fuelLevel;
+		Assert.True(fuel < 1f);
 		string screen = Play.Do("click Fast_fuelcell-1", "wait 0.1", "screen");
-		Assert.Equal(0.75f, Ship.fuelLevel, 2);
+		Assert.Equal(1f, Ship.fuelLevel);
 		Assert.Contains("Amount: 9", screen);
 		Assert.Contains("Amount: 4", Play.Do("click Fast_energycell-1", "wait 0.1", "screen"));
 
 		Play.Do("click Fast_light-lamp", "wait 0.1");
 		Assert.True(Ship.lightInHands.GetComponent<SFLight>().enabled);
 		Assert.Contains("ToggledMark", Play.Do("show ToggledMark"));
-		float fuel = Ship.fuelLevel;
+		fuel = Ship.fuelLevel;
 		Play.Do("wait 3");
 		Assert.True(Ship.fuelLevel < fuel);
 		Play.Do("click Fast_light-lamp", "wait 0.1");
@@ -180,49 +235,51 @@ public class MissionTests
 	{
 		StartMission();
 		// An item of the info sub-panel is used by clicking it once selected.
-		Play.Do("click Btn_OpenInfoPanel", "wait 0.5");
 		// With the proton engine the controls ask for a speed and the engines hold it: untouched, the ship hovers.
-		Play.Do("click Item_proton-engine", "click Item_proton-engine", "key UpArrow 0.5", "wait 1");
+		string log = Play.Do("click Btn_OpenInfoPanel", "wait 0.5", "click Item_proton-engine", "click Item_proton-engine", "key UpArrow 0.5", "wait 1");
 		float y = ShipY;
 		Assert.True(y > -52f);
 		Play.Do("wait 2");
-		Assert.Equal(y, ShipY, 0);
+		Assert.InRange(ShipY, y - 0.3f, y + 0.3f);
 
 		// The cargo bay drops a barrel, which falls to the floor.
-		Play.Do("click Item_small-cargo-bay", "click Item_small-cargo-bay", "wait 2");
+		log += Play.Do("click Item_small-cargo-bay", "click Item_small-cargo-bay", "wait 2");
 		Assert.Contains("LiveBarrel(Clone) at (10, -53.5", Play.Do("show LiveBarrel(Clone)"));
 
-		// The laser fires where the screen is tapped (the touch pad's centre: above the ship, here the ceiling).
-		MoveShip(20f, -6f);
-		Play.Do("click Item_laser-cannon", "click Item_laser-cannon", "wait 1", "drag MainTouchpad 0 0", "wait 0.3");
+		// The laser fires where the screen is tapped (the touch pad's centre: above the ship), its beam reaching 40 units:
+		// up near the ceiling, it strikes it.
+		log += Play.Do("key UpArrow 3", "wait 1", "click Item_laser-cannon", "click Item_laser-cannon", "wait 0.5", "drag MainTouchpad 0 0", "wait 0.1");
 		Assert.Equal(1, Count<LaserRayController>());
+		Play.Do("wait 0.5");
 		Assert.Equal(1, Count<LaserBoomController>());
 		Play.Do("wait 2");
 		Assert.Equal(0, Count<LaserRayController>());
+		Assert.DoesNotContain("Exception", log);
 	}
 
 	[Fact]
 	public void SpawnedCrystalsAreCollectedIntoTheCargoBay()
 	{
 		StartMission();
-		string log = CollectCrystals();
-		Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(log, "Trigger Event: Cargo.OnItemCollected").Count);
-		Assert.Equal(0, Count<CollectableItem>());
+		HashSet<ScenarioTextNotification> shown = Shown();
+		string log = CollectCrystals("Trigger Event: Cargo.OnItemCollected");
+		Assert.Equal(3, Count(log, "Trigger Event: Cargo.OnItemCollected"));
 		Assert.Equal(3, Mission.subtasks["crystals"].currentNum);
-		Assert.Contains("NotificationText: All crystals are on board", Play.Do("screen"));
+		Assert.Contains("All crystals are on board", AlertsSince(shown));
+		Assert.Equal(22, Count<CollectableItem>());
 	}
 
 	[Fact]
 	public void FullCargoBayRefusesItems()
 	{
 		StartMission();
-		CargoBay_InvItemController cargo = Ship.cargoDevice;
-		for (int i = 0; i < 20; i++)
-			cargo.CollectItem("laser-cannon", 1, false);
-		Assert.False(cargo.CheckPlace("crystal-1", 1));
-		string log = CollectCrystals();
+		// The bay holds 20 kinds of goods: of the 22 batteries (each a kind of its own) two stay behind.
+		string log = FlyTo(4f, -40f, false, "Cargo.OnItemCollected") + Play.Do("wait 1");
+		Assert.Equal(20, Count(log, "Trigger Event: Cargo.OnItemCollected"));
+		Assert.Equal(3 + 2, Count<CollectableItem>());
+		log = FlyTo(33f, -44f) + Play.Do("wait 1");
 		Assert.DoesNotContain("Cargo.OnItemCollected", log);
-		Assert.Equal(3, Count<CollectableItem>());
+		Assert.Equal(3 + 2, Count<CollectableItem>());
 		Assert.Equal(0, Mission.subtasks["crystals"].currentNum);
 	}
 
@@ -230,20 +287,20 @@ public class MissionTests
 	public void AreasAndHintsRaiseEnterAndExitAndPagesShowTheTasks()
 	{
 		StartMission();
-		MoveShip(15f, -51f);
-		string log = Play.Do("wait 0.5");
-		Assert.Contains("Trigger Event: hint1.CharacterEnter", log);
-		Assert.Contains("NotificationText: Drop a nuclear charge into the drop zone", Play.Do("screen"));
+		HashSet<ScenarioTextNotification> shown = Shown();
+		FlyTo(21f, Low, false, "hint1.CharacterEnter");
+		Assert.Contains("Drop a nuclear charge into the drop zone", AlertsSince(shown));
+		// Picked up, the hint shrinks away.
 		Assert.Null(Engine.FindActive("HintV(Clone)"));
 
-		MoveShip(33f, -53.4f);
-		Assert.Contains("Trigger Event: field.CharacterEnter", Play.Do("wait 0.5"));
-		Assert.Contains("NotificationText: Crystals are somewhere here", Play.Do("screen"));
-		MoveShip(60f, -53.4f);
-		log = Play.Do("wait 0.5");
+		shown = Shown();
+		FlyTo(33f, Low, false, "field.CharacterEnter");
+		Assert.Contains("Crystals are somewhere here", AlertsSince(shown));
+		FlyTo(27f, Low);
+		shown = Shown();
+		string log = FlyIntoCave("cave.CharacterEnter");
 		Assert.Contains("Trigger Event: field.CharacterExit", log);
-		Assert.Contains("Trigger Event: cave.CharacterEnter", log);
-		Assert.Contains("NotificationText: Nothing here but old machines", Play.Do("screen"));
+		Assert.Contains("Nothing here but old machines", AlertsSince(shown));
 		Assert.True(Mission.subtasks["cave"].is_completed);
 
 		Play.Do("click Btn_ShowControlPanel", "wait 0.5");
@@ -266,9 +323,9 @@ public class MissionTests
 		StartMission();
 		MineDropZone();
 		CollectCrystals();
-		MoveShip(10f, -53.4f);
-		string log = Play.Do("wait 10");
+		string log = Land(10f) + Play.Do("wait 10");
 		Assert.Contains("Trigger Event: lz1.ShipSentBack", log);
+		Assert.Contains("Trigger Event: Mission.Success", log);
 		string screen = Play.Do("screen");
 		Assert.Contains("ReportSuccess: Mission accomplished", screen);
 		Assert.Contains("Main task<pos=60%><sprite=5> +130", screen);
@@ -277,12 +334,13 @@ public class MissionTests
 		Assert.Contains("MissionSuccessTotalText: Total: <sprite=5> +190", screen);
 
 		log = Play.Do("click getAwardAndDestroy", "wait 0.5");
-		Assert.Contains("mission_completed", log);
+		Assert.Contains("action = mission_completed", log);
+		Assert.Contains("award = 190", log);
 		Assert.Equal("SelectLevelScene", Engine.CurrentScene);
 		MissionUserData mud = GameControl.control.playerData.getMissionUserData("m1");
 		Assert.Equal(190f, mud.totalAward);
 		float money = GameControl.control.playerData.money;
-		Play.Do("wait 6");
+		Assert.Contains("AfterSuccess Sequence Completed for Mission = m1", Play.Do("wait 6"));
 		Assert.Equal(MissionStatus.Completed, mud.status);
 		Assert.Equal(money + 190, GameControl.control.playerData.money);
 	}
@@ -291,11 +349,14 @@ public class MissionTests
 	public void OutOfFuelFailsAndReplayRestarts()
 	{
 		StartMission();
-		Ship.setFuel(0.005f);
-		Play.Do("key UpArrow 0.5", "wait 0.5");
-		Assert.Contains("MissionFailedText: <align=center>", Play.Do("screen"));
-		Assert.Contains("You ran out of fuel.", Play.Do("screen"));
-		Assert.Equal(0f, Scene.missionReportController.GetComponent<MissionReportController>().missionTotalScore);
+		// Flown to and fro until the tank is dry: the ship stops where it is.
+		for (int i = 0; i < 100 && Ship.shipIsActive; i++)
+			FlyTo(i % 2 == 0 ? 12f : 18f, -46f);
+		Assert.Equal(0f, Ship.fuelLevel);
+		string screen = Play.Do("wait 0.5", "screen");
+		Assert.Contains("MissionFailedText: <align=center>", screen);
+		Assert.Contains("You ran out of fuel.", screen);
+		Assert.Equal(0f, Report.missionTotalScore);
 		string log = Play.Do("click replayMissionBtn", "wait 1");
 		Assert.Contains("Trigger Event: Mission.Initialize", log);
 		Assert.Equal(1f, Ship.fuelLevel);
@@ -305,8 +366,9 @@ public class MissionTests
 	public void WreckedShipFailsAndReturnToBaseGoesBack()
 	{
 		StartMission();
-		MoveShip(10f, -40f);
-		Play.Do("wait 3");
+		// Full thrust up for 1.5 s: the ship hits the ceiling far too fast.
+		string log = Play.Do("key UpArrow 1.5", "wait 4");
+		Assert.Contains("Ship wrecked at speed", log);
 		Assert.False(Ship.shipIsActive);
 		Assert.Contains("Your ship was destroyed.", Play.Do("wait 2", "screen"));
 		Play.Do("click returnToBaseBtn", "wait 0.5");
@@ -361,29 +423,31 @@ public class MissionTests
 	public void ScenarioRecordsRunOnceOrRepeatedWhileTheirConditionHolds()
 	{
 		StartMission();
-		// cave.enter has no repeat: once only.
-		MoveShip(60f, -53.4f);
-		Play.Do("wait 0.3");
-		MoveShip(45f, -53.4f);
-		Play.Do("wait 0.3");
-		MoveShip(60f, -53.4f);
-		Play.Do("wait 0.3");
-		Assert.Equal(1, Alerts("Nothing here"));
 		// field.enter repeats (repeat: 0) while fewer than 3 crystals are on board; field.exit needs some on board.
-		MoveShip(33f, -53.4f);
-		Play.Do("wait 0.3");
-		MoveShip(20f, -53.4f);
-		Play.Do("wait 0.3");
-		MoveShip(33f, -53.4f);
-		Play.Do("wait 0.3");
-		Assert.Equal(2, Alerts("Crystals are somewhere here"));
-		Assert.Equal(0, Alerts("Some crystals are left behind"));
-		Vector3 crystal = new List<CollectableItem>(Engine.FindAll<CollectableItem>())[0].transform.position;
-		MoveShip(crystal.x, crystal.y);
-		Play.Do("wait 0.1");
-		MoveShip(20f, -53.4f);
-		Play.Do("wait 0.3");
-		Assert.Equal(1, Alerts("Some crystals are left behind"));
+		HashSet<ScenarioTextNotification> shown = Shown();
+		FlyTo(33f, Low, false, "field.CharacterEnter");
+		Assert.Contains("Crystals are somewhere here", AlertsSince(shown));
+		shown = Shown();
+		FlyTo(22f, Low, false, "field.CharacterExit");
+		Assert.Equal("", AlertsSince(shown));
+		shown = Shown();
+		FlyTo(33f, Low, false, "field.CharacterEnter");
+		Assert.Contains("Crystals are somewhere here", AlertsSince(shown));
+		// spawn2's crystal, one of three, then out to the right.
+		FlyTo(33f, Low);
+		Assert.Contains("Cargo.OnItemCollected", FlyTo(33f, -44f));
+		shown = Shown();
+		FlyTo(44f, -44f, false, "field.CharacterExit");
+		Assert.Contains("Some crystals are left behind", AlertsSince(shown));
+
+		// cave.enter has no repeat: once only.
+		shown = Shown();
+		FlyIntoCave("cave.CharacterEnter");
+		Assert.Contains("Nothing here but old machines", AlertsSince(shown));
+		shown = Shown();
+		Assert.Contains("cave.CharacterExit", FlyTo(48f, High));
+		Assert.Contains("cave.CharacterEnter", FlyTo(57f, High, false, "cave.CharacterEnter"));
+		Assert.Equal("", AlertsSince(shown));
 	}
 
 	[Fact]
@@ -398,7 +462,7 @@ public class MissionTests
 		Assert.DoesNotContain("the drop zone is next to you", Play.Do("wait 1.5", "screen"));
 		Assert.Contains("the drop zone is next to you", Play.Do("wait 1", "screen"));
 		// "trigger: 1 | Intercom.show(...)" reaches the intercom a second after the drop zone is mined.
-		MoveShip(21f, -51f);
+		Land(21f);
 		log = Play.Do("click Fast_nuclear-miner");
 		for (int i = 0; i < 100 && !log.Contains("dz1.Mined"); i++)
 			log += Play.Do("wait 0.1");
@@ -410,19 +474,19 @@ public class MissionTests
 	public void ReportAwardsOnlyTheCompletedSubtasks()
 	{
 		StartMission();
-		// Sent back without mining: the mission succeeds, with the return's award only.
-		MoveShip(15f, -53.4f);
-		Play.Do("wait 1");
-		MoveShip(60f, -53.4f);
-		Play.Do("wait 1");
-		MoveShip(10f, -53.4f);
+		// Mined and the cave seen, no crystals.
+		MineDropZone();
+		FlyIntoCave("cave.CharacterEnter");
+		Play.Do("click Fast_fuelcell-1", "click Fast_fuelcell-1");
+		FlyTo(14f, High);
+		Land(10f);
 		Play.Do("wait 10");
 		string screen = Play.Do("screen");
-		Assert.Contains("Main task<pos=60%><sprite=5> +30", screen);
+		Assert.Contains("Main task<pos=60%><sprite=5> +130", screen);
 		Assert.Contains("<sprite=1> Collect 3 crystals<pos=60%>-", screen);
 		Assert.Contains("<sprite=3> Look into the far cave<pos=60%><sprite=5> +20", screen);
-		Assert.Contains("Total: <sprite=5> +50", screen);
-		Assert.Equal(50f, Scene.missionReportController.GetComponent<MissionReportController>().missionTotalScore);
+		Assert.Contains("Total: <sprite=5> +150", screen);
+		Assert.Equal(150f, Report.missionTotalScore);
 	}
 
 	[Fact]
@@ -441,35 +505,38 @@ public class MissionTests
 		Assert.True(Ship.shipIsActive);
 		// Resting on the pad it came on, the ship is not sent back.
 		Assert.DoesNotContain("ShipSentBack", Play.Do("wait 15"));
-		// Gone and back: the pad opens (2 s), then pulls, fades and closes (about 6.6 s).
-		MoveShip(20f, -53.4f);
-		Play.Do("wait 0.5");
-		MoveShip(10f, -53.4f);
-		log = Play.Do("wait 8.2");
+		// Gone and back: the pad opens (2 s), then pulls the ship in, fades and closes it (about 6.6 s).
+		Assert.Contains("lz1.CharacterExit", FlyTo(18f, Low));
+		log = Land(10f);
 		Assert.DoesNotContain("ShipSentBack", log);
+		for (int i = 0; i < 100 && !log.Contains("ShipSentBack"); i++)
+		{
+			Assert.True(i < 90);
+			log += Play.Do("wait 0.1");
+		}
 		Assert.False(Ship.shipIsActive);
-		Assert.Contains("Trigger Event: lz1.ShipSentBack", Play.Do("wait 1"));
+		// Back without the charge set: the main task is not done.
+		Assert.Contains("Trigger Event: Mission.Failed", log);
+		Assert.Contains("The main task was not completed.", Play.Do("wait 1", "screen"));
+		Assert.Equal(ShipLostReasons.IsNotDone, GameControl.control.currentMissionReport.shipLostReason);
 	}
 
 	[Fact]
-	public void FuelIsSpentByThrustAndTheFirstLossDecidesTheReport()
+	public void FuelIsSpentByTheEnginesOnly()
 	{
 		StartMission();
 		Play.Do("wait 3");
 		Assert.Equal(1f, Ship.fuelLevel);
-		Play.Do("key UpArrow 0.3", "wait 3");
-		Assert.True(Ship.shipIsActive);
+		// 0.3 s of full thrust, and the engines' slowing down: 2.5% a second.
+		Play.Do("key UpArrow 0.3");
 		float fuel = Ship.fuelLevel;
-		Assert.InRange(fuel, 0.98f, 0.999f);
-		// A barrel fills a tank up to 98% only.
-		MoveShip(3f, -53.4f);
-		Play.Do("wait 2");
+		Play.Do("wait 3");
+		Assert.True(Ship.shipIsActive);
+		Assert.InRange(Ship.fuelLevel, 1f - 0.025f * 0.45f, 1f - 0.025f * 0.25f);
+		Assert.InRange(fuel - Ship.fuelLevel, 0f, 0.025f * 0.15f);
+		// Falling, resting: nothing more.
+		fuel = Ship.fuelLevel;
+		Play.Do("wait 3");
 		Assert.Equal(fuel, Ship.fuelLevel);
-		// Out of fuel in the air: the report gives that reason, and the crash that follows changes nothing.
-		MoveShip(10f, -30f);
-		Ship.setFuel(0f);
-		Play.Do("wait 6");
-		Assert.Contains("You ran out of fuel.", Play.Do("screen"));
-		Assert.Equal(ShipLostReasons.IsFuelOut, GameControl.control.currentMissionReport.shipLostReason);
 	}
 }

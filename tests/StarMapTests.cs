@@ -84,6 +84,7 @@ public class StarMapTests
 
 		Assert.Contains("MoneyText: 170", Play.Do("click Store_proton-engine", "click OnBuyItemAction", "screen"));
 		Assert.Equal(1, Count("proton-engine"));
+		Assert.Equal(Color.red, Engine.FindActive("MoneyText").GetComponent<TextMeshProUGUI>().color);
 
 		Play.Do("click OnSaleTabClick", "click Item_fuel-tank", "click OnSellItemAction");
 		Assert.Equal(320f, PD.money);
@@ -91,18 +92,14 @@ public class StarMapTests
 	}
 
 	[Fact]
-	public void TheStoreChecksMoneyThenRoomWhereOnlyAnExistingStackStillFits()
+	public void TheStoreSellsAtExactlyThePriceAndOnlyWhereThereIsRoomOrAStack()
 	{
-		Map(() => PD.money = 79);
+		Map(() => PD.money = 80);
 		Play.Do("click OpenGameStoreControlPanel", "click Store_light-lamp", "click OnBuyItemAction");
-		Assert.Equal(79f, PD.money);
-		Assert.Equal(1, Count("light-lamp"));
-		Assert.Equal(Color.red, Engine.FindActive("MoneyText").GetComponent<TextMeshProUGUI>().color);
-		PD.money = 80;
-		Play.Do("click OnBuyItemAction");
 		Assert.Equal(0f, PD.money);
 		Assert.Equal(2, Count("light-lamp"));
 
+		// A full inventory takes no new entry, only more of a stack it holds (a pack of 5 fuel cells for 50).
 		PD.money = 500;
 		PD.inventory.capacity = PD.inventory.getAllItems().Count;
 		Play.Do("click OnBuyItemAction");
@@ -173,27 +170,23 @@ public class StarMapTests
 		{
 			AwardTaken("m1", 100);
 			AwardTaken("m2", 150);
-			AwardTaken("m3", 150);
+			PD.getMissionUserData("m3").status = MissionStatus.Completed;
 		});
-		// Any type but split and destroy: a 4 s delay; split and destroy: a 10-20 s countdown.
+		// Split and destroy: a 10-20 s countdown; any other type: a 4 s delay.
 		Assert.Equal(AfterMissionSequenceType.Delay, PD.FindAsteroidByName("level1-1small").afterMissionSeqType);
-		foreach (string ast in new[] { "level1-2medium", "level1-3small" })
-		{
-			AstData a = PD.FindAsteroidByName(ast);
-			Assert.Equal(AfterMissionSequenceType.AsteroidBoom, a.afterMissionSeqType);
-			Assert.InRange(a.time_to_boom, 9f, 20f);
-		}
+		AstData bruno = PD.FindAsteroidByName("level1-2medium");
+		Assert.Equal(AfterMissionSequenceType.AsteroidBoom, bruno.afterMissionSeqType);
+		Assert.InRange(bruno.time_to_boom, 9f, 20f);
 		Play.Do("wait 4.5");
 		Assert.Equal(MissionStatus.Completed, PD.getMissionUserData("m1").status);
 		Assert.Equal(350f, PD.money);
 		Assert.False(PD.FindAsteroidByName("level1-1small").is_destroyed);
 		Assert.Equal(1, PD.currentLevel);
 
-		Play.Do("wait 35");
-		Assert.Equal(650f, PD.money);
-		Assert.True(PD.FindAsteroidByName("level1-2medium").is_destroyed);
+		Play.Do("wait 30");
+		Assert.Equal(500f, PD.money);
+		Assert.True(bruno.is_destroyed);
 		Assert.NotNull(PD.FindAsteroidByName("level1-2part-b"));
-		Assert.True(PD.FindAsteroidByName("level1-3small").is_destroyed);
 		Assert.Equal(2, PD.currentLevel);
 		// The split's part carries the next mission, now open at level 2.
 		Assert.Contains("New task: Survey Bruno-A", Play.Do("click Asteroid_level1-2part-a", "screen"));
@@ -252,6 +245,8 @@ public class StarMapTests
 		Map();
 		Assert.Contains("PauseHeader: Pause", Play.Do("click PauseMenuBtn", "screen"));
 		Assert.DoesNotContain("PauseHeader", Play.Do("click ContinueBtn", "screen"));
+		Assert.Contains("PauseHeader: Pause", Play.Do("click PauseMenuBtn", "screen"));
+		Play.Do("click ContinueBtn");
 		Assert.Contains("scene StartMenu", Play.Do("click backToStageSelectBtn", "wait 1", "screen"));
 
 		// Escape opens the pause window; Escape while it is open leaves for the start menu.

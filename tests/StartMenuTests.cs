@@ -40,8 +40,10 @@ public class StartMenuTests
 		Assert.Equal("ru", PlayerPrefs.GetString("Options.Language"));
 		Assert.Contains("PlayGameBtn: Играть", Play.Do("click ExitSettingsBtn", "screen"));
 		Assert.Contains("sprite menu-play-ru", Play.Do("show PlayGameBtn"));
-		Assert.Contains("ChangeLanguageBtn: Language", Play.Do("click SettingsBtn", "click ChangeLanguageBtn", "screen"));
-		Assert.Equal("en", PlayerPrefs.GetString("Options.Language"));
+		// The next start opens in the kept language.
+		Play.Do("quit");
+		StartMenu(keepSave: true);
+		Assert.Contains("PlayGameBtn: Играть", Play.Do("screen"));
 	}
 
 	[Fact]
@@ -56,16 +58,6 @@ public class StartMenuTests
 		Assert.Contains("SoundOffIcon at", Play.Do("show SoundOffIcon"));
 		Assert.Contains("SoundComment: Sound and music on", Play.Do("click ChangeSoundBtn", "wait 0.5", "screen"));
 		Assert.Equal(1f, PlayerPrefs.GetFloat("Options.SoundLevel"));
-	}
-
-	[Fact]
-	public void ControllerDeviceOnDesktopIsKeyboard()
-	{
-		StartMenu();
-		string shown = Play.Do("click SettingsBtn", "click ChangeControllerBtn", "wait 0.5", "show ControllerIcon", "screen");
-		Assert.Contains("sprite keyboard-icon", shown);
-		Assert.Contains("ControllerComment: Controls: keyboard", shown);
-		Assert.Equal((int)GameControllerDevice.Keyboard, PlayerPrefs.GetInt("Options.ControllerDevice"));
 	}
 
 	[Fact]

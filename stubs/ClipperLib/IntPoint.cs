@@ -20,25 +20,5 @@ namespace ClipperLib
 			X = (cInt)x;
 			Y = (cInt)y;
 		}
-
-		public static bool operator ==(IntPoint a, IntPoint b)
-		{
-			return a.X == b.X && a.Y == b.Y;
-		}
-
-		public static bool operator !=(IntPoint a, IntPoint b)
-		{
-			return !(a == b);
-		}
-
-		public override bool Equals(object obj)
-		{
-			return obj is IntPoint && this == (IntPoint)obj;
-		}
-
-		public override int GetHashCode()
-		{
-			return X.GetHashCode() ^ (Y.GetHashCode() * 31);
-		}
 	}
 }

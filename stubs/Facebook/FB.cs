@@ -11,14 +11,12 @@ namespace Facebook.Unity
 		public static bool IsInitialized { get; private set; }
 
 		// Turns true only after a login answered by a successful LoginResult.
-		public static bool IsLoggedIn { get; internal set; }
+		public static bool IsLoggedIn { get; private set; }
 
-		// Answers a test sets for the calls that follow; null gives the default answer.
+		// The answer a test sets for the log-ins that follow; null gives the default answer, cancelled.
 		internal static ILoginResult LoginResult;
-		internal static IGraphResult GraphResult;
-		internal static IShareResult ShareResult;
 
-		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
 		{
 			IsInitialized = true;
 			if (onInitComplete != null)
@@ -44,18 +42,16 @@ namespace Facebook.Unity
 				callback(result);
 		}
 
-		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
 		{
-			IGraphResult result = GraphResult ?? new Result("", "offline");
 			if (callback != null)
-				callback(result);
+				callback(new Result("", "offline"));
 		}
 
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			IShareResult result = ShareResult ?? new Result("", "offline");
 			if (callback != null)
-				callback(result);
+				callback(new Result("", "offline"));
 		}
 	}
 }

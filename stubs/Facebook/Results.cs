@@ -31,17 +31,12 @@ namespace Facebook.Unity
 		public string RawResult { get; }
 		public IDictionary<string, object> ResultDictionary { get; }
 
-		public Result(string rawResult, string error = null, bool cancelled = false, Dictionary<string, object> resultDictionary = null)
+		public Result(string rawResult, string error = null, bool cancelled = false)
 		{
 			RawResult = rawResult;
 			Error = error;
 			Cancelled = cancelled;
-			ResultDictionary = resultDictionary ?? new Dictionary<string, object>();
-		}
-
-		public override string ToString()
-		{
-			return "Result: error=" + Error + ", cancelled=" + Cancelled + ", raw=" + RawResult;
+			ResultDictionary = new Dictionary<string, object>();
 		}
 	}
 }

@@ -36,23 +36,30 @@ namespace SmartLocalization
 			get { return instance != null; }
 		}
 
-		// <SmartCultureInfoCollection><CultureInfo><languageCode>en</languageCode>...</CultureInfo>...</SmartCultureInfoCollection>
-		void ReadAvailableCultures()
+		// The XML text asset at that Resources path; null (logged) when missing.
+		static XmlDocument ReadXml(string path)
 		{
-			TextAsset asset = (TextAsset)Resources.Load("AvailableCultures", typeof(TextAsset));
+			TextAsset asset = (TextAsset)Resources.Load(path, typeof(TextAsset));
 			if (asset == null)
 			{
-				Debug.LogError("LanguageManager: AvailableCultures not found in Resources");
-				return;
+				Debug.LogError("LanguageManager: " + path + " not found in Resources");
+				return null;
 			}
 			XmlDocument doc = new XmlDocument();
 			doc.LoadXml(asset.text);
+			return doc;
+		}
+
+		// <SmartCultureInfoCollection><CultureInfo><languageCode>en</languageCode>...</CultureInfo>...</SmartCultureInfoCollection>
+		void ReadAvailableCultures()
+		{
+			XmlDocument doc = ReadXml("AvailableCultures");
+			if (doc == null)
+				return;
 			foreach (XmlNode node in doc.SelectNodes("//CultureInfo"))
 			{
 				SmartCultureInfo info = new SmartCultureInfo();
 				info.languageCode = node.SelectSingleNode("languageCode")?.InnerText;
-				info.englishName = node.SelectSingleNode("englishName")?.InnerText;
-				info.nativeName = node.SelectSingleNode("nativeName")?.InnerText;
 				availableCultures.Add(info);
 			}
 		}
@@ -60,14 +67,9 @@ namespace SmartLocalization
 		// Loads "Language.<code>" (resx-like: <data name="key"><value>text</value></data>) and raises OnChangeLanguage.
 		public void ChangeLanguage(string languageCode)
 		{
-			TextAsset asset = (TextAsset)Resources.Load("Language." + languageCode, typeof(TextAsset));
-			if (asset == null)
-			{
-				Debug.LogError("LanguageManager: Language." + languageCode + " not found in Resources");
+			XmlDocument doc = ReadXml("Language." + languageCode);
+			if (doc == null)
 				return;
-			}
-			XmlDocument doc = new XmlDocument();
-			doc.LoadXml(asset.text);
 			texts.Clear();
 			foreach (XmlNode node in doc.SelectNodes("//data"))
 			{

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
 
 		// The outline in local space (a circle is its centre plus WorldRadius).
 		internal virtual Vector2[] LocalPoints() { return new Vector2[0]; }
@@ -15,19 +14,8 @@ namespace UnityEngine
 		{
 			Vector2[] p = LocalPoints();
 			for (int i = 0; i < p.Length; i++)
-				p[i] = transform.TransformPoint(p[i] + offset);
+				p[i] = transform.TransformPoint(p[i]);
 			return new Physics2D.Shape(p, WorldRadius());
-		}
-
-		public Bounds bounds
-		{
-			get
-			{
-				Physics2D.Shape s = WorldShape();
-				if (s.points.Length == 0)
-					return new Bounds(transform.position, Vector3.zero);
-				return new Bounds((s.min + s.max) * 0.5f, s.max - s.min);
-			}
 		}
 
 		// The Rigidbody2D on this object or the nearest parent that has one.

@@ -3,13 +3,8 @@ namespace UnityEngine
 {
 	public class Collision2D
 	{
-		// The other object's collider and body, and this object's own collider.
-		public Collider2D collider;
+		// This object's own collider, which the message goes to.
 		public Collider2D otherCollider;
-		public Rigidbody2D rigidbody;
 		public Vector2 relativeVelocity;
-		public ContactPoint2D[] contacts;
-
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 }

@@ -161,7 +161,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void ProcessSceneRequests()
+		static void LoadPendingScene()
 		{
 			if (pendingScene != null)
 			{
@@ -169,6 +169,11 @@ namespace UnityEngine
 				pendingScene = null;
 				LoadScene(s);
 			}
+		}
+
+		static void ProcessSceneRequests()
+		{
+			LoadPendingScene();
 			if (pendingAsync != null)
 			{
 				AsyncOperation op = pendingAsync;
@@ -179,7 +184,6 @@ namespace UnityEngine
 					pendingAsync = null;
 					LoadScene(op.sceneName);
 					op.progress = 1f;
-					op.isDone = true;
 				}
 			}
 		}
@@ -226,12 +230,7 @@ namespace UnityEngine
 			Dispatch("LateUpdate");
 			ResumeCoroutines(true);
 			FlushDestroys();
-			if (pendingScene != null)
-			{
-				string s = pendingScene;
-				pendingScene = null;
-				LoadScene(s);
-			}
+			LoadPendingScene();
 			Time.timeD += Time.deltaTime;
 			Time.realD += FrameSeconds;
 			Time.frameCount++;
@@ -306,21 +305,25 @@ namespace UnityEngine
 			return found;
 		}
 
-		// Calls a parameterless message if the behaviour has one; exceptions are logged, as Unity does.
-		internal static object Call(MonoBehaviour mb, string message)
+		// Exceptions thrown by the method are logged, as Unity does, and give null.
+		internal static object Invoke(MethodInfo m, object target, object[] args)
 		{
-			MethodInfo m = FindMethod(mb.GetType(), message, 0);
-			if (m == null)
-				return null;
 			try
 			{
-				return m.Invoke(mb, null);
+				return m.Invoke(target, args);
 			}
 			catch (TargetInvocationException e)
 			{
 				LogException(e.InnerException);
 			}
 			return null;
+		}
+
+		// Calls a parameterless message if the behaviour has one.
+		internal static object Call(MonoBehaviour mb, string message)
+		{
+			MethodInfo m = FindMethod(mb.GetType(), message, 0);
+			return m == null ? null : Invoke(m, mb, null);
 		}
 
 		// Calls the named message (with the argument, or without one) on each enabled MonoBehaviour of an active object.
@@ -335,16 +338,7 @@ namespace UnityEngine
 					continue;
 				MethodInfo m = FindMethod(mb.GetType(), message, 1);
 				if (m != null && (arg == null || m.GetParameters()[0].ParameterType.IsInstanceOfType(arg)))
-				{
-					try
-					{
-						m.Invoke(mb, new object[] { arg });
-					}
-					catch (TargetInvocationException e)
-					{
-						LogException(e.InnerException);
-					}
-				}
+					Invoke(m, mb, new object[] { arg });
 				else if (FindMethod(mb.GetType(), message, 0) != null)
 					Call(mb, message);
 			}
@@ -410,19 +404,24 @@ namespace UnityEngine
 			foreach (Component c in go.components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb == null)
-					continue;
-				StopCoroutines(mb);
-				if (mb.m_EnableCalled)
-				{
-					mb.m_EnableCalled = false;
-					Call(mb, "OnDisable");
-				}
+				if (mb != null)
+					StopAndDisable(mb);
 			}
 			foreach (Transform ch in go.transform.m_Children.ToArray())
 			{
 				if (ch.m_GameObject.m_ActiveSelf)
 					Deactivate(ch.m_GameObject);
+			}
+		}
+
+		// Its coroutines stop, and OnDisable runs if OnEnable had.
+		static void StopAndDisable(MonoBehaviour mb)
+		{
+			StopCoroutines(mb);
+			if (mb.m_EnableCalled)
+			{
+				mb.m_EnableCalled = false;
+				Call(mb, "OnDisable");
 			}
 		}
 
@@ -459,12 +458,7 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
 			{
-				StopCoroutines(mb);
-				if (mb.m_EnableCalled)
-				{
-					mb.m_EnableCalled = false;
-					Call(mb, "OnDisable");
-				}
+				StopAndDisable(mb);
 				if (mb.m_Awoken)
 					Call(mb, "OnDestroy");
 			}
@@ -604,10 +598,6 @@ namespace UnityEngine
 					ready = false;
 				else if (w is WaitForSeconds)
 					ready = Time.frameCount >= c.readyFrame && Time.timeD >= c.resumeTime - 1e-6;
-				else if (w is Coroutine)
-					ready = ((Coroutine)w).done;
-				else if (w is AsyncOperation)
-					ready = ((AsyncOperation)w).isDone;
 				else
 					ready = Time.frameCount >= c.readyFrame;
 				if (ready)

@@ -3,9 +3,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None,
 		Escape,
-		Space,
 		UpArrow,
 		DownArrow,
 		RightArrow,

@@ -3,8 +3,8 @@ namespace UnityEngine
 {
 	public class LineRenderer : Renderer
 	{
-		public Color startColor = Color.white;
-		public Color endColor = Color.white;
+		internal Color startColor = Color.white;
+		internal Color endColor = Color.white;
 		internal Vector3[] positions = new Vector3[0];
 
 		public void SetPositions(Vector3[] positions) { this.positions = (Vector3[])positions.Clone(); }

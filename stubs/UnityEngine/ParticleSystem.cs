@@ -6,11 +6,10 @@ namespace UnityEngine
 		public float startSize = 1f;
 		public float startSpeed = 5f;
 		public float startLifetime = 5f;
-		public bool isPlaying;
 
-		public void Play() { isPlaying = true; }
-
-		public void Stop() { isPlaying = false; }
+		public void Play()
+		{
+		}
 
 		public void Clear()
 		{

@@ -15,7 +15,7 @@ namespace UnityEngine
 		// Moves every body by one step. A body that would newly overlap a solid collider stops at the farthest free point
 		// on its way, and both objects get OnCollisionEnter2D when the contact is new; then triggers get
 		// enter/stay/exit by overlap.
-		public static bool Simulate(float step)
+		internal static void Simulate(float step)
 		{
 			List<Collider2D> colliders = new List<Collider2D>();
 			Dictionary<Collider2D, Rigidbody2D> bodyOf = new Dictionary<Collider2D, Rigidbody2D>();
@@ -75,21 +75,8 @@ namespace UnityEngine
 				{
 					Rigidbody2D otherBody = bodyOf[other];
 					Vector2 relative = rb.velocity - (otherBody != null ? otherBody.velocity : Vector2.zero);
-					ContactPoint2D contact = new ContactPoint2D();
-					RaycastHit2D ray;
-					if (Cast(shapes[other], from, rb.velocity.normalized, float.PositiveInfinity, out ray))
-					{
-						contact.point = ray.point;
-						contact.normal = ray.normal;
-					}
-					else
-					{
-						contact.point = from;
-						contact.normal = -rb.velocity.normalized;
-					}
-					collisions.Add(new Collision2D { collider = other, otherCollider = mine, rigidbody = otherBody, relativeVelocity = relative, contacts = new ContactPoint2D[] { contact } });
-					ContactPoint2D back = new ContactPoint2D { point = contact.point, normal = -contact.normal };
-					collisions.Add(new Collision2D { collider = mine, otherCollider = other, rigidbody = rb, relativeVelocity = -relative, contacts = new ContactPoint2D[] { back } });
+					collisions.Add(new Collision2D { otherCollider = mine, relativeVelocity = relative });
+					collisions.Add(new Collision2D { otherCollider = other, relativeVelocity = -relative });
 				}
 				rb.velocity = Vector2.zero;
 			}
@@ -122,7 +109,6 @@ namespace UnityEngine
 				if (!triggers.Contains(p))
 					SendPair(p, "OnTriggerExit2D");
 			}
-			return true;
 		}
 
 		// The first of the body's solid colliders that, where the body now is, overlaps a solid collider it did not

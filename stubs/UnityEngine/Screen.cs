@@ -5,12 +5,11 @@ namespace UnityEngine
 	{
 		public static int width { get; internal set; } = 1920;
 		public static int height { get; internal set; } = 1080;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static int sleepTimeout { get; set; }
 	}
 
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 }

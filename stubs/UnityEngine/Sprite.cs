@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Sprite (UnityEngine): a rectangle of a texture with a pivot.
+// Stand-in for the Unity engine's Sprite (UnityEngine): a rectangle of a texture.
 namespace UnityEngine
 {
 	public sealed class Sprite : Object
@@ -6,7 +6,7 @@ namespace UnityEngine
 		Texture2D m_Texture;
 		Rect m_Rect;
 
-		Sprite(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		Sprite(Texture2D texture, Rect rect)
 		{
 			m_Texture = texture;
 			m_Rect = rect;
@@ -14,12 +14,12 @@ namespace UnityEngine
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite(texture, rect, pivot, pixelsPerUnit);
+			return new Sprite(texture, rect);
 		}
 
 		internal static Sprite FromTexture(string name, Texture2D texture)
 		{
-			Sprite s = new Sprite(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
+			Sprite s = new Sprite(texture, new Rect(0f, 0f, texture.width, texture.height));
 			s.m_Name = name;
 			return s;
 		}

@@ -20,23 +20,12 @@ namespace UnityEngine
 		}
 
 		// Reads width and height from a PNG's IHDR chunk; pixel data is not decoded.
-		internal static bool PngSize(byte[] data, out int width, out int height)
-		{
-			width = height = 0;
-			if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G')
-				return false;
-			width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-			height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-			return true;
-		}
-
 		public bool LoadImage(byte[] data)
 		{
-			int w, h;
-			if (!PngSize(data, out w, out h))
+			if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G')
 				return false;
-			m_Width = w;
-			m_Height = h;
+			m_Width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+			m_Height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
 			pixels = null;
 			return true;
 		}

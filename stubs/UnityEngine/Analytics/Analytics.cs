@@ -3,20 +3,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult
-	{
-		Ok
-	}
-
 	public static class Analytics
 	{
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
 		{
 			string log = "Analytics event " + customEventName;
 			foreach (KeyValuePair<string, object> p in eventData)
 				log += "\n  " + p.Key + " = " + p.Value;
 			Debug.Log(log);
-			return AnalyticsResult.Ok;
 		}
 	}
 }

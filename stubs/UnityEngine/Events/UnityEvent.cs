@@ -1,17 +1,14 @@
-// Stand-in for the Unity engine's UnityEvent and UnityAction (UnityEngine.Events): runtime listeners plus the scene's persistent calls.
+// Stand-in for the Unity engine's UnityEvent and UnityAction (UnityEngine.Events): the scene's persistent calls, and runtime listeners with an argument.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-
 	public delegate void UnityAction<T0>(T0 arg0);
 
 	public class UnityEvent : ICloneRemap
 	{
-		List<UnityAction> listeners = new List<UnityAction>();
 		List<PersistentCall> persistent = new List<PersistentCall>();
 
 		class PersistentCall
@@ -20,13 +17,6 @@ namespace UnityEngine.Events
 			public string method;
 			public object arg;
 		}
-
-		public void AddListener(UnityAction call) { listeners.Add(call); }
-
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
-		// Removes the runtime listeners only; persistent (scene) calls stay, as in Unity.
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		// What a scene wires in the editor: target's public method by name, with the argument if given.
 		public void AddPersistentListener(Object target, string method, object arg = null)
@@ -55,29 +45,11 @@ namespace UnityEngine.Events
 					Debug.LogError("Method " + p.method + " not found on " + p.target.GetType().Name);
 					continue;
 				}
-				try
-				{
-					m.Invoke(p.target, argc == 0 ? null : new object[] { p.arg });
-				}
-				catch (TargetInvocationException e)
-				{
-					Engine.LogException(e.InnerException);
-				}
-			}
-			foreach (UnityAction a in listeners.ToArray())
-			{
-				try
-				{
-					a();
-				}
-				catch (Exception e)
-				{
-					Engine.LogException(e);
-				}
+				Engine.Invoke(m, p.target, argc == 0 ? null : new object[] { p.arg });
 			}
 		}
 
-		// A cloned prefab's event calls the clone's objects; runtime listeners are not copied.
+		// A cloned prefab's event calls the clone's objects.
 		object ICloneRemap.CloneRemap(Func<object, object> remap)
 		{
 			UnityEvent e = (UnityEvent)Activator.CreateInstance(GetType(), true);
@@ -92,10 +64,6 @@ namespace UnityEngine.Events
 		List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-
-		public void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -4,7 +4,5 @@ namespace UnityEngine.UI
 	public class Graphic : Behaviour
 	{
 		public Color color = Color.white;
-
-		public virtual Texture mainTexture { get { return null; } }
 	}
 }

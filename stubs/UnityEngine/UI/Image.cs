@@ -1,11 +1,11 @@
 // Stand-in for uGUI's Image (UnityEngine.UI): keeps its sprite and fill; hidden while disabled.
 namespace UnityEngine.UI
 {
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite;
 		public float fillAmount = 1f;
 
-		public override Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
+		public Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
 	}
 }
