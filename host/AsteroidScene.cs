@@ -143,7 +143,49 @@ public static partial class Scenes
 		mc.lightInHands.AddComponent<SFLight>().enabled = false;
 		mc.fuelBar = Bar("FuelBar", canvas);
 		mc.energyBar = Bar("EnergyBar", canvas);
+		mc.boomPrefab = Engine.BuildPrefab(ShipBoom);
 		go.SetActive(true);
+		return go;
+	}
+
+	// The ship's explosion: animator, a trigger over the push radius (8 units), its light, two sounds, the distortion
+	// (a renderer whose material has a strength) and the seven wreck parts it throws.
+	static GameObject ShipBoom()
+	{
+		GameObject go = new GameObject("Boom");
+		go.AddComponent<Animator>();
+		go.AddComponent<CircleCollider2D>().isTrigger = true;
+		go.GetComponent<CircleCollider2D>().radius = 8f;
+		Boom b = go.AddComponent<Boom>();
+		Transform t = go.transform;
+		b.boomObjectLight = new GameObject("BoomLight");
+		b.boomObjectLight.transform.SetParent(t, false);
+		b.boomObjectLight.AddComponent<SFLight>();
+		b.boomObjectAudio1 = Sound("BoomAudio1", t, 3f);
+		b.boomObjectAudio2 = Sound("BoomAudio2", t, 3f);
+		b.distortion = new GameObject("Distortion");
+		b.distortion.transform.SetParent(t, false);
+		b.distortion.AddComponent<DistortionShaderPack.RenderTextureCamera>();
+		Material m = new Material();
+		m.SetFloat("_DistortionStrength", 0f);
+		b.distortion.AddComponent<MeshRenderer>().sharedMaterial = m;
+		b.dronPart1 = Engine.BuildPrefab(() => ShipPart("DronPart1"));
+		b.dronPart2 = Engine.BuildPrefab(() => ShipPart("DronPart2"));
+		b.dronPart3 = Engine.BuildPrefab(() => ShipPart("DronPart3"));
+		b.dronPart4 = Engine.BuildPrefab(() => ShipPart("DronPart4"));
+		b.dronPart5 = Engine.BuildPrefab(() => ShipPart("DronPart5"));
+		b.dronPart6 = Engine.BuildPrefab(() => ShipPart("DronPart6"));
+		b.dronPart7 = Engine.BuildPrefab(() => ShipPart("DronPart7"));
+		return go;
+	}
+
+	// A wreck part: a small falling body.
+	static GameObject ShipPart(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<SpriteRenderer>();
+		go.AddComponent<Rigidbody2D>();
+		go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
 		return go;
 	}
 

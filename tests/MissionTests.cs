@@ -370,6 +370,8 @@ public class MissionTests
 		string log = Play.Do("key UpArrow 1.5", "wait 4");
 		Assert.Contains("Ship wrecked at speed", log);
 		Assert.False(Ship.shipIsActive);
+		// The explosion (its prefab lives 5 s) is still going.
+		Assert.Equal(1, Count<Boom>());
 		Assert.Contains("Your ship was destroyed.", Play.Do("wait 2", "screen"));
 		Play.Do("click returnToBaseBtn", "wait 0.5");
 		Assert.Equal("SelectLevelScene", Engine.CurrentScene);
