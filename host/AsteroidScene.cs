@@ -302,7 +302,7 @@ public static partial class Scenes
 		FPanelItemController c = go.AddComponent<FPanelItemController>();
 		go.AddComponent<Image>();
 		go.AddComponent<Button>().onClick.AddPersistentListener(c, "OnBtnClick");
-		go.AddComponent<FastCellName>();
+		go.AddComponent<CellName>();
 		c.icon = Ui("Icon", go.transform);
 		c.icon.AddComponent<Image>();
 		c.lbAmount = TmpLabel("Amount", go.transform, "");
@@ -598,17 +598,5 @@ public static partial class Scenes
 		go.AddComponent<Rigidbody2D>();
 		go.AddComponent<PolygonCollider2D>().points = new Vector2[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
 		return go;
-	}
-}
-
-// Scene-only: names a fast panel slot after its item (Fast_<item>), so a player can click it by name.
-public class FastCellName : MonoBehaviour
-{
-	void Start()
-	{
-		FPanelItemController c = GetComponent<FPanelItemController>();
-		InvItem ii = c.itemId > 0 ? GameControl.control.playerData.inventory.getItemData(c.itemId) : null;
-		if (ii != null)
-			name = "Fast_" + ii.libIdent;
 	}
 }

@@ -86,7 +86,6 @@ public static class Program
 		Engine.Step();
 	}
 
-	// The key goes down on the next frame and stays held while the frames of that time run.
 	// KEYCODE, or several held together joined by '+' (LeftShift+P).
 	static bool Keys(string names, out KeyCode[] keys)
 	{
@@ -100,6 +99,7 @@ public static class Program
 		return true;
 	}
 
+	// The keys go down on the next frame and stay held while the frames of that time run.
 	static void Key(KeyCode[] keys, float seconds)
 	{
 		foreach (KeyCode key in keys)
