@@ -103,19 +103,14 @@ public static partial class Scenes
 		};
 
 		// The on-screen controls (Easy Touch) and the device switch.
-		ms.mainJoystick = Ui("MainJoystick", ct);
-		ms.mainJoystick.AddComponent<Image>();
+		ms.mainJoystick = Picture("MainJoystick", ct);
 		ms.mainJoystick.AddComponent<ETCJoystick>();
-		ms.mainJoystickThumb = Ui("MainJoystickThumb", ms.mainJoystick.transform);
-		ms.mainJoystickThumb.AddComponent<Image>();
-		ms.mainDPad = Ui("MainDPad", ct);
-		ms.mainDPad.AddComponent<Image>();
+		ms.mainJoystickThumb = Picture("MainJoystickThumb", ms.mainJoystick.transform);
+		ms.mainDPad = Picture("MainDPad", ct);
 		ms.mainDPad.AddComponent<ETCDPad>();
-		ms.mainStopBtn = Ui("MainStopBtn", ct);
-		ms.mainStopBtn.AddComponent<Image>();
+		ms.mainStopBtn = Picture("MainStopBtn", ct);
 		ms.mainStopBtn.AddComponent<ETCButton>();
-		ms.mainTouchpad = Ui("MainTouchpad", ct);
-		ms.mainTouchpad.AddComponent<Image>();
+		ms.mainTouchpad = Picture("MainTouchpad", ct);
 		ms.mainTouchpad.AddComponent<DragPanelEvents>().character = ms.character;
 		ms.changeControlsIcon = Button("ChangeControls", ct, ms, "ChangeControls");
 
@@ -194,8 +189,7 @@ public static partial class Scenes
 	{
 		GameObject go = Ui(name, parent);
 		FilledLineController fl = go.AddComponent<FilledLineController>();
-		fl.fillerObj = Ui(name + "Fill", go.transform);
-		fl.fillerObj.AddComponent<Image>();
+		fl.fillerObj = Picture(name + "Fill", go.transform);
 		fl.textObj = Label(name + "Text", go.transform, "");
 		return go;
 	}
@@ -290,28 +284,21 @@ public static partial class Scenes
 
 	static GameObject TabIcon(GameObject tab)
 	{
-		GameObject go = Ui(tab.name + "_icon", tab.transform);
-		go.AddComponent<Image>();
+		GameObject go = Picture(tab.name + "_icon", tab.transform);
 		return go;
 	}
 
 	// A fast panel slot: icon, amount, switched-on mark; its Button calls OnBtnClick. Named Fast_<item> once shown.
 	static GameObject FastPanelCell(GameObject on, GameObject off, GameObject cant)
 	{
-		GameObject go = Ui("FastItem", null);
-		FPanelItemController c = go.AddComponent<FPanelItemController>();
-		go.AddComponent<Image>();
-		go.AddComponent<Button>().onClick.AddPersistentListener(c, "OnBtnClick");
-		go.AddComponent<CellName>();
-		c.icon = Ui("Icon", go.transform);
-		c.icon.AddComponent<Image>();
-		c.lbAmount = TmpLabel("Amount", go.transform, "");
-		c.toggledMark = Ui("ToggledMark", go.transform);
-		c.toggledMark.AddComponent<Image>();
+		FPanelItemController c = Cell<FPanelItemController>("FastItem");
+		c.icon = Picture("Icon", c.transform);
+		c.lbAmount = TmpLabel("Amount", c.transform, "");
+		c.toggledMark = Picture("ToggledMark", c.transform);
 		c.soundActivation = on;
 		c.soundDeactivation = off;
 		c.soundCantActivate = cant;
-		return go;
+		return c.gameObject;
 	}
 
 	// The equipment panel on its virtual pixel canvas: the quick item cells and the info sub-panel (Btn_OpenInfoPanel).

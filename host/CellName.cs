@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 // Scene-only: names a cell made from a prefab after what it shows (Asteroid_<ident>, Store_<item>, Item_<item>, Fast_<item>)
 // and its children after it, so a player can click it by name; empty filler cells keep the prefab's names.
@@ -25,5 +26,19 @@ public class CellName : MonoBehaviour
 		// Its parts too, so a shown text tells which cell it belongs to.
 		for (int i = 0; i < transform.childCount; i++)
 			transform.GetChild(i).name = cell + "_" + transform.GetChild(i).name;
+	}
+}
+
+public static partial class Scenes
+{
+	// A cell prefab: controller T, an Image, a Button calling T's OnBtnClick, and its CellName.
+	public static T Cell<T>(string name) where T : MonoBehaviour
+	{
+		GameObject go = Ui(name, null);
+		T c = go.AddComponent<T>();
+		go.AddComponent<Image>();
+		go.AddComponent<Button>().onClick.AddPersistentListener(c, "OnBtnClick");
+		go.AddComponent<CellName>();
+		return c;
 	}
 }

@@ -24,6 +24,14 @@ public static partial class Scenes
 		return go;
 	}
 
+	// A UI object with an Image.
+	public static GameObject Picture(string name, Transform parent)
+	{
+		GameObject go = Ui(name, parent);
+		go.AddComponent<Image>();
+		return go;
+	}
+
 	public static GameObject MainCamera()
 	{
 		GameObject cam = new GameObject("Main Camera");
@@ -42,8 +50,7 @@ public static partial class Scenes
 	// A Button whose click calls target's public method (with arg if given), as a scene wires it.
 	public static GameObject Button(string name, Transform parent, Object target, string method, object arg = null)
 	{
-		GameObject go = Ui(name, parent);
-		go.AddComponent<Image>();
+		GameObject go = Picture(name, parent);
 		go.AddComponent<Button>().onClick.AddPersistentListener(target, method, arg);
 		return go;
 	}
@@ -90,8 +97,7 @@ public static partial class Scenes
 		Persistent();
 		MainCamera();
 		GameObject canvas = Canvas();
-		GameObject logo = Ui("Logo", canvas.transform);
-		logo.AddComponent<Image>();
+		GameObject logo = Picture("Logo", canvas.transform);
 		GameObject go = new GameObject("SplashScreen");
 		go.SetActive(false);
 		go.AddComponent<SplashScreen>().logo = logo;

@@ -38,8 +38,7 @@ public static partial class Scenes
 		TouchArea area = sky.AddComponent<TouchArea>();
 		area.onTouch.AddPersistentListener(slc, "onSkyTouch");
 		area.onMove.AddListener(slc.onSkyTouchMove);
-		slc.boomLight = Ui("BoomLight", ct);
-		slc.boomLight.AddComponent<Image>();
+		slc.boomLight = Picture("BoomLight", ct);
 		slc.boomLight.SetActive(false);
 
 		slc.stageText = TmpLabel("StageText", ct, "");
@@ -135,15 +134,12 @@ public static partial class Scenes
 		AsteroidController ac = go.AddComponent<AsteroidController>();
 		go.AddComponent<Button>().onClick.AddPersistentListener(ac, "ClickedBtn");
 		go.AddComponent<CellName>();
-		ac.asteroidImage = Ui("AsteroidImage", go.transform);
-		ac.asteroidImage.AddComponent<Image>();
+		ac.asteroidImage = Picture("AsteroidImage", go.transform);
 		ac.asteroidTitle = Label("AsteroidTitle", go.transform, "");
 		ac.asteroidTitle.AddComponent<Outline>();
-		ac.boomLight = Ui("AsteroidBoomLight", go.transform);
-		ac.boomLight.AddComponent<Image>();
+		ac.boomLight = Picture("AsteroidBoomLight", go.transform);
 		ac.boomLight.SetActive(false);
-		ac.boomLightY = Ui("AsteroidBoomLightY", go.transform);
-		ac.boomLightY.AddComponent<Image>();
+		ac.boomLightY = Picture("AsteroidBoomLightY", go.transform);
 		ac.boomLightY.SetActive(false);
 		return go;
 	}
@@ -151,8 +147,7 @@ public static partial class Scenes
 	// followerPrefab: the edge arrow.
 	static GameObject FollowerArrow()
 	{
-		GameObject go = Ui("Follower", null);
-		go.AddComponent<Image>();
+		GameObject go = Picture("Follower", null);
 		go.AddComponent<FollowerController>();
 		return go;
 	}
@@ -201,37 +196,24 @@ public static partial class Scenes
 	// storeItemPrefab: a store cell with its icon, amount, price and selection frame.
 	static GameObject StoreItemCell()
 	{
-		GameObject go = Ui("StoreItem", null);
-		StoreItemController c = go.AddComponent<StoreItemController>();
-		go.AddComponent<Image>();
-		go.AddComponent<Button>().onClick.AddPersistentListener(c, "OnBtnClick");
-		go.AddComponent<CellName>();
-		c.icon = Ui("Icon", go.transform);
-		c.icon.AddComponent<Image>();
-		c.lbAmount = TmpLabel("Amount", go.transform, "");
-		c.lbPrice = TmpLabel("Price", go.transform, "");
-		c.selectionFrame = Ui("SelectionFrame", go.transform);
-		c.selectionFrame.AddComponent<Image>();
-		return go;
+		StoreItemController c = Cell<StoreItemController>("StoreItem");
+		c.icon = Picture("Icon", c.transform);
+		c.lbAmount = TmpLabel("Amount", c.transform, "");
+		c.lbPrice = TmpLabel("Price", c.transform, "");
+		c.selectionFrame = Picture("SelectionFrame", c.transform);
+		return c.gameObject;
 	}
 
 	// panelItemPrefab: an inventory cell with its icon, amount, level, selection frame and switched-on mark.
 	public static GameObject PanelItemCell()
 	{
-		GameObject go = Ui("PanelItem", null);
-		PanelItemController c = go.AddComponent<PanelItemController>();
-		go.AddComponent<Image>();
-		go.AddComponent<Button>().onClick.AddPersistentListener(c, "OnBtnClick");
-		go.AddComponent<CellName>();
-		c.icon = Ui("Icon", go.transform);
-		c.icon.AddComponent<Image>();
-		c.lbAmount = TmpLabel("Amount", go.transform, "");
-		c.lbLevel = TmpLabel("Level", go.transform, "");
-		c.selectionFrame = Ui("SelectionFrame", go.transform);
-		c.selectionFrame.AddComponent<Image>();
-		c.toggledMark = Ui("ToggledMark", go.transform);
-		c.toggledMark.AddComponent<Image>();
-		return go;
+		PanelItemController c = Cell<PanelItemController>("PanelItem");
+		c.icon = Picture("Icon", c.transform);
+		c.lbAmount = TmpLabel("Amount", c.transform, "");
+		c.lbLevel = TmpLabel("Level", c.transform, "");
+		c.selectionFrame = Picture("SelectionFrame", c.transform);
+		c.toggledMark = Picture("ToggledMark", c.transform);
+		return c.gameObject;
 	}
 
 	// The intercom window: contact grid, one contact's messages and questions, and the cell prefabs.
@@ -246,8 +228,7 @@ public static partial class Scenes
 		((RectTransform)ui.ContactGrid.transform).sizeDelta = new Vector2(460, 345);
 		ui.MessageList = Ui("MessageList", mw);
 		Transform ml = ui.MessageList.transform;
-		ui.ContactIcon = Ui("ContactIcon", ml);
-		ui.ContactIcon.AddComponent<Image>();
+		ui.ContactIcon = Picture("ContactIcon", ml);
 		ui.ContactName = Label("ContactName", ml, "");
 		ui.ContactStatus = Label("ContactStatus", ml, "");
 		ui.ScrollView = Ui("ScrollView", ml);
@@ -274,7 +255,7 @@ public static partial class Scenes
 		ContactItemController c = go.AddComponent<ContactItemController>();
 		go.AddComponent<Image>();
 		go.AddComponent<Button>().onClick.AddPersistentListener(c, "OnBtnClick");
-		c.iconImage = Ui("Icon", go.transform).AddComponent<Image>();
+		c.iconImage = Picture("Icon", go.transform).GetComponent<Image>();
 		c.questionsText = Label("Questions", go.transform, "").GetComponent<Text>();
 		c.unreadText = Label("Unread", go.transform, "").GetComponent<Text>();
 		return go;
@@ -286,8 +267,7 @@ public static partial class Scenes
 		ICMessageController c = go.AddComponent<ICMessageController>();
 		c.questionText = Label("Question", go.transform, "").GetComponent<Text>();
 		c.answerText = Label("Answer", go.transform, "").GetComponent<Text>();
-		c.unreadMark = Ui("UnreadMark", go.transform);
-		c.unreadMark.AddComponent<Image>();
+		c.unreadMark = Picture("UnreadMark", go.transform);
 		return go;
 	}
 

@@ -100,16 +100,11 @@ public static partial class Scenes
 			TextButton("AboutGameBtn", st, menu, "AboutGameBtn", "[[Settings.About]]"),
 			TextButton("ExitSettingsBtn", st, menu, "ExitSettingsBtn", "[[Settings.Back]]")
 		};
-		menu.languageSettingsEnglishIcon = Ui("LanguageEnglishIcon", st);
-		menu.languageSettingsEnglishIcon.AddComponent<Image>();
-		menu.languageSettingsRussianIcon = Ui("LanguageRussianIcon", st);
-		menu.languageSettingsRussianIcon.AddComponent<Image>();
-		menu.soundSettingsOnIcon = Ui("SoundOnIcon", st);
-		menu.soundSettingsOnIcon.AddComponent<Image>();
-		menu.soundSettingsOffIcon = Ui("SoundOffIcon", st);
-		menu.soundSettingsOffIcon.AddComponent<Image>();
-		menu.controllerIcon = Ui("ControllerIcon", st);
-		menu.controllerIcon.AddComponent<Image>();
+		menu.languageSettingsEnglishIcon = Picture("LanguageEnglishIcon", st);
+		menu.languageSettingsRussianIcon = Picture("LanguageRussianIcon", st);
+		menu.soundSettingsOnIcon = Picture("SoundOnIcon", st);
+		menu.soundSettingsOffIcon = Picture("SoundOffIcon", st);
+		menu.controllerIcon = Picture("ControllerIcon", st);
 		menu.languageSettingsComment = Comment("LanguageComment", st);
 		menu.soundSettingsComment = Comment("SoundComment", st);
 		menu.controlSettingsComment = Comment("ControllerComment", st);
@@ -118,10 +113,8 @@ public static partial class Scenes
 		// Intro page: the long text (one per language) scrolls over two background screens.
 		GameObject intro = Ui("IntroCanvas", null);
 		menu.introCanvas = intro;
-		menu.backgroundScreen1 = Ui("BackgroundScreen1", intro.transform);
-		menu.backgroundScreen1.AddComponent<Image>();
-		menu.backgroundScreen2 = Ui("BackgroundScreen2", intro.transform);
-		menu.backgroundScreen2.AddComponent<Image>();
+		menu.backgroundScreen1 = Picture("BackgroundScreen1", intro.transform);
+		menu.backgroundScreen2 = Picture("BackgroundScreen2", intro.transform);
 		menu.longText = Ui("LongText", intro.transform);
 		((RectTransform)menu.longText.transform).sizeDelta = new Vector2(640f, 960f);
 		menu.introTextEn = Label("IntroTextEn", menu.longText.transform, Translation("en", "Intro.Text"));
