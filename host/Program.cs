@@ -108,7 +108,8 @@ public static class Program
 	}
 
 	// On-screen sticks and buttons are held at the offset (axes clamped to -1..1) for that long, then released;
-	// a touch area is touched at the screen's centre and the pointer moves by the offset (in pixels) over that time.
+	// a touch area is touched at the screen's centre (the button held) and the pointer moves by the offset (in pixels)
+	// over that time.
 	static void Drag(string name, Vector2 d, float seconds)
 	{
 		GameObject go = Engine.FindActive(name);
@@ -145,6 +146,7 @@ public static class Program
 		PointerEventData data = new PointerEventData();
 		data.position = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
 		Input.mousePosition = data.position;
+		Input.buttonHeld = true;
 		if (down != null)
 			down.OnPointerDown(data);
 		if (area != null)
@@ -158,6 +160,7 @@ public static class Program
 				area.onMove.Invoke(step);
 			Engine.Step();
 		}
+		Input.buttonHeld = false;
 		IPointerUpHandler up = go.GetComponent<IPointerUpHandler>();
 		if (up != null)
 			up.OnPointerUp(data);
@@ -167,16 +170,16 @@ public static class Program
 	{
 		if (joystick != null)
 		{
-			joystick.axisX = x;
-			joystick.axisY = y;
+			joystick.axisX.axisValue = x;
+			joystick.axisY.axisValue = y;
 		}
 		if (dpad != null)
 		{
-			dpad.axisX = x;
-			dpad.axisY = y;
+			dpad.axisX.axisValue = x;
+			dpad.axisY.axisValue = y;
 		}
 		if (button != null)
-			button.pressed = pressed;
+			button.axis.axisValue = pressed ? 1f : 0f;
 	}
 
 	static void Tilt(float x, float y)

@@ -88,12 +88,22 @@ public class ControlPanelController : MonoBehaviour
 
 	private float panelClosingTime = 0.15f;
 
+	private PlayerInventory inventory;
+
 	private void Start()
 	{
 		controlSubPanel.SetActive(false);
 		btnOpenSubPanel.SetActive(true);
 		btnCloseSubPanel.SetActive(false);
+		inventory = GameControl.control.playerData.inventory;
+		inventory.OnChange += InventoryChanged;
 		ShowFastPanel();
+	}
+
+	private void OnDestroy()
+	{
+		if (inventory != null)
+			inventory.OnChange -= InventoryChanged;
 	}
 
 	/// <summary>

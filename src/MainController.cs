@@ -96,6 +96,9 @@ public class MainController : MonoBehaviour
 
 	void Update()
 	{
+		// The drag panel passes on only the press: the touch pad lets go once the pointer is up.
+		if (touchPad.IsControlling() && !Input.GetMouseButton(0))
+			touchPad.OnPointerUp(null);
 		touchPad.OnUpdate();
 
 		if (PeripheralUpdate != null)
@@ -135,11 +138,11 @@ public class MainController : MonoBehaviour
 			case GameControllerDevice.JoystickArrowKeys:
 				ETCDPad pad = mainScene.mainDPad.GetComponent<ETCDPad>();
 				dpad.Reset();
-				dpad.left = pad.axisX < -0.5f;
-				dpad.right = pad.axisX > 0.5f;
-				dpad.up = pad.axisY > 0.5f;
-				dpad.down = pad.axisY < -0.5f;
-				dpad.center = mainScene.mainStopBtn.GetComponent<ETCButton>().pressed;
+				dpad.left = pad.axisX.axisValue < -0.5f;
+				dpad.right = pad.axisX.axisValue > 0.5f;
+				dpad.up = pad.axisY.axisValue > 0.5f;
+				dpad.down = pad.axisY.axisValue < -0.5f;
+				dpad.center = mainScene.mainStopBtn.GetComponent<ETCButton>().axis.axisValue > 0.5f;
 				// The stop button brakes the ship to a hover.
 				if (dpad.center)
 					return holdVelocity(rb, Vector2.zero);
@@ -148,7 +151,7 @@ public class MainController : MonoBehaviour
 				break;
 			case GameControllerDevice.JoystickAnalog:
 				ETCJoystick joystick = mainScene.mainJoystick.GetComponent<ETCJoystick>();
-				command = new Vector2(joystick.axisX, joystick.axisY);
+				command = new Vector2(joystick.axisX.axisValue, joystick.axisY.axisValue);
 				break;
 			case GameControllerDevice.JoystickTouchPad:
 				// The drag speed is the velocity the ship keeps; untouched, the engines are idle.

@@ -830,6 +830,8 @@ public class MainScene : MonoBehaviour
 	{
 		InvItem ii = GameControl.control.playerData.inventory.getItemData(itemId);
 		PanelItemSoundType res = ii.con.ClickAction();
+		// The action changes the item in place, so the inventory tells its listeners.
+		GameControl.control.playerData.inventory.AddChange(itemId, 0);
 		btn.GetComponent<FPanelItemController>().MakeSound(res);
 	}
 

@@ -29,6 +29,8 @@ public class PlayerInventory
     public event OnChangeHandler OnChange;
     public void AddChange(int itemId, int changeType)
     {
+        if (OnChange != null)
+            OnChange(itemId, changeType);
     }
 
     public void Reset()

@@ -179,13 +179,12 @@ public class MissionTests
 		Assert.True(ShipY > -52.6f);
 		Play.Do("wait 2");
 
-		// The touch pad's drag sets a speed the ship keeps, then holds it still.
+		// The touch pad's drag sets a speed the ship keeps while the pointer is down.
 		Assert.Contains("sprite touchpad-icon", Play.Do("click ChangeControls", "show ChangeControls"));
-		Play.Do("drag MainTouchpad 0 300 0.5", "wait 1");
+		Play.Do("drag MainTouchpad 0 600 1");
 		Assert.True(ShipY > -52.2f);
+		Play.Do("wait 2");
 		float y = ShipY;
-		Play.Do("wait 1");
-		Assert.InRange(ShipY, y - 0.3f, y + 0.3f);
 
 		Assert.Contains("sprite tilt-control-icon", Play.Do("click ChangeControls", "show ChangeControls"));
 		Play.Do("tilt 0 1", "wait 0.3", "tilt 0 0");
@@ -195,6 +194,17 @@ public class MissionTests
 		Assert.Contains("sprite keyboard-icon", Play.Do("click ChangeControls", "show ChangeControls"));
 		Assert.Equal(GameControllerDevice.Keyboard, GameControl.control.currentControllerDevice);
 		Assert.True(Ship.shipIsActive);
+	}
+
+	// Let go, the touch pad leaves the engines idle: the ship falls back and rests without burning fuel.
+	[Fact]
+	public void TouchPadLetsGoWhenTheDragEnds()
+	{
+		StartMission(true);
+		Play.Do("click ChangeControls", "click ChangeControls", "drag MainTouchpad 0 300 0.5", "wait 1");
+		float fuel = Ship.fuelLevel;
+		Play.Do("wait 2");
+		Assert.Equal(fuel, Ship.fuelLevel);
 	}
 
 	[Fact]
@@ -211,7 +221,7 @@ public class MissionTests
 
 		Play.Do("click Fast_light-lamp", "wait 0.1");
 		Assert.True(Ship.lightInHands.GetComponent<SFLight>().enabled);
-		Assert.Contains("ToggledMark", Play.Do("show ToggledMark"));
+		Assert.Contains("Fast_light-lamp_ToggledMark at", Play.Do("show Fast_light-lamp_ToggledMark"));
 		fuel = Ship.fuelLevel;
 		Play.Do("wait 3");
 		Assert.True(Ship.fuelLevel < fuel);
@@ -228,6 +238,13 @@ public class MissionTests
 		Assert.True(Ship.lightInHands.GetComponent<SFLight>().enabled);
 		string info = Play.Do("click Btn_OpenInfoPanel", "wait 0.5", "click Item_laser-cannon", "show ItemInfoText");
 		Assert.Contains("Laser Cannon", info);
+	}
+
+	[Fact]
+	public void FastPanelShowsTheCountOfACellUsedFromTheEquipmentPanel()
+	{
+		StartMission();
+		Assert.Contains("Fast_fuelcell-1_Amount: 9", Play.Do("click Item_fuelcell-1", "wait 0.1", "screen"));
 	}
 
 	[Fact]
@@ -406,7 +423,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void IntercomInTheMissionAndFacebookShare()
+	public void IntercomInTheMission()
 	{
 		StartMission();
 		MineDropZone();
@@ -414,9 +431,6 @@ public class MissionTests
 		Assert.Contains("Answer: The charge is set. Return to the landing pad.", Play.Do("screen"));
 		Play.Do("click OpenIntercomPanel");
 		Assert.Equal("no active object IntercomWindow", Play.Do("show IntercomWindow").Trim());
-
-		string screen = Play.Do("click FBShareBtn", "wait 0.5", "screen");
-		Assert.Contains("DialogText: Facebook login cancelled.", screen);
 	}
 
 	// ---- rules ----

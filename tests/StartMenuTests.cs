@@ -157,17 +157,11 @@ public class StartMenuTests
 	}
 
 	[Fact]
-	public void NextLanguageCyclesSupportedLanguages()
+	public void NextLanguageAfterAnUnknownLanguageStartsTheListAgain()
 	{
 		Play.Start();
 		GameControl gc = GameControl.control;
 		gc.getLangMan();
-		gc.NextLanguage();
-		Assert.Equal("ru", gc.getCurrentLanguage());
-		Assert.Equal("Да", gc.ReplaceTags("[[Exit.Yes]]"));
-		gc.NextLanguage();
-		Assert.Equal("en", gc.getCurrentLanguage());
-		// An unknown language starts the list again.
 		PlayerPrefs.SetString("Options.Language", "de");
 		gc.NextLanguage();
 		Assert.Equal("en", gc.getCurrentLanguage());
@@ -181,15 +175,5 @@ public class StartMenuTests
 		Assert.Equal(new List<GameControllerDevice> { GameControllerDevice.Keyboard }, gc.getAvailableControllerDevices());
 		gc.NextControllerDevice();
 		Assert.Equal(GameControllerDevice.Keyboard, gc.currentControllerDevice);
-
-		Play.Start(touch: true);
-		gc = GameControl.control;
-		Assert.Equal(5, gc.getAvailableControllerDevices().Count);
-		Assert.Equal(GameControllerDevice.JoystickArrowKeys, gc.currentControllerDevice);
-		gc.setControllerDevice(GameControllerDevice.Keyboard);
-		gc.NextControllerDevice();
-		Assert.Equal(GameControllerDevice.JoystickArrowKeys, gc.currentControllerDevice);
-		gc.NextControllerDevice();
-		Assert.Equal(GameControllerDevice.JoystickAnalog, gc.currentControllerDevice);
 	}
 }

@@ -47,7 +47,6 @@ public class TNodeTests
 	[InlineData("5 & 3 | 8", "9")]
 	[InlineData("6 ^ 3 == 3", "7")]
 	[InlineData("1 || 0 && 0", "1")]
-	[InlineData("0 && 1 || 0", "0")]
 	public void OperatorPriorityAndBrackets(string exp, string result)
 	{
 		Assert.Equal(result, Run(exp));

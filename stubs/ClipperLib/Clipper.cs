@@ -43,7 +43,13 @@ namespace ClipperLib
 		public bool Execute(ClipType clipType, List<List<IntPoint>> solution, PolyFillType subjFillType, PolyFillType clipFillType)
 		{
 			solution.Clear();
-			foreach (C2.Path64 p in C2.Clipper.Union(subjects, C2.FillRule.EvenOdd))
+			// Collinear points are dropped, as Clipper does by default.
+			C2.Clipper64 c = new C2.Clipper64();
+			c.PreserveCollinear = false;
+			c.AddSubject(subjects);
+			C2.Paths64 union = new C2.Paths64();
+			c.Execute(C2.ClipType.Union, C2.FillRule.EvenOdd, union);
+			foreach (C2.Path64 p in union)
 			{
 				List<IntPoint> path = new List<IntPoint>(p.Count);
 				foreach (C2.Point64 pt in p)

@@ -1,8 +1,8 @@
-// Stand-in for Easy Touch Controls' ETCJoystick: an on-screen stick whose axes (-1..1) the host's drag command sets.
+// Stand-in for Easy Touch Controls' ETCJoystick: an on-screen stick whose axes' values (-1..1) the host's drag command sets.
 using UnityEngine;
 
 public class ETCJoystick : Behaviour
 {
-	public float axisX;
-	public float axisY;
+	public ETCAxis axisX = new ETCAxis();
+	public ETCAxis axisY = new ETCAxis();
 }

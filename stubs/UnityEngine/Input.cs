@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Input (UnityEngine): keys held by the host for a time, a per-frame pressed edge, set pointer and tilt.
+// Stand-in for the Unity engine's Input (UnityEngine): keys held by the host for a time, a per-frame pressed edge, set pointer, button and tilt.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,6 +8,8 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool touchSupported { get; internal set; }
 		public static Vector3 acceleration { get; internal set; }
+		// The left button, or a touch: held by the host's drag.
+		internal static bool buttonHeld;
 
 		// Frames still to hold, for keys pressed and for keys asked for by Hold.
 		static Dictionary<KeyCode, int> s_Held = new Dictionary<KeyCode, int>();
@@ -46,10 +48,13 @@ namespace UnityEngine
 			mousePosition = Vector3.zero;
 			touchSupported = false;
 			acceleration = Vector3.zero;
+			buttonHeld = false;
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
 
 		public static bool GetKey(KeyCode key) { return s_Held.ContainsKey(key); }
+
+		public static bool GetMouseButton(int button) { return button == 0 && buttonHeld; }
 	}
 }
