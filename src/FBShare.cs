@@ -30,7 +30,7 @@ public class FBShare
 	private string ApiQuery = string.Empty;
 
 	public string Screenshot_Name = "FBShare_test.png";
-	public string wsUrl = "http://screenshots.example/ds-data/";
+	public string wsUrl = "https://screenshots.example/ds-data/";
 	
 	protected string FBUserRaw = string.Empty;
 	
@@ -122,15 +122,24 @@ public class FBShare
 		if (result == null)
 		{           
 			Debug.LogWarning("FB Login Publish: Null Response");
+			if (FBShareCallback != null) {
+				FBShareCallback(2, "Facebook not responded. Should be issues with your connection.");
+			}
 			return;
 		}
 		else if (!string.IsNullOrEmpty(result.Error))
 		{
 			Debug.LogWarning("FB Login Publish: Error - Check log for details. Error Response:\n" + result.Error);
+			if (FBShareCallback != null) {
+				FBShareCallback(3, "Facebook login error. Please try again.");
+			}
 		}
 		else if (result.Cancelled)
 		{
 			Debug.LogWarning("FB Login Publish: Cancelled - Check log for details. Cancelled Response:\n" + result.RawResult);
+			if (FBShareCallback != null) {
+				FBShareCallback(4, "Facebook login cancelled.");
+			}
 		}
 		
 		else if (!string.IsNullOrEmpty(result.RawResult))

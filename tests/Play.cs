@@ -15,6 +15,7 @@ public static class Play
 		CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
 		Engine.Reset();
 		GameControl.control = null;
+		Facebook.Unity.FB.IsLoggedIn = false;
 		Engine.DataPath = Path.Combine(Path.GetDirectoryName(Here()), "..", "Assets");
 		if (!keepSave)
 			Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Facebook.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -237,6 +238,13 @@ public class StarMapTests
 	{
 		Map();
 		Assert.Contains("DialogText: Facebook login cancelled.", Play.Do("click FBShareBtn", "wait 1", "screen"));
+
+		// The read log-in succeeds and the publish log-in that follows is declined.
+		FB.LoginResult = new Result("{\"access_token\":\"t\"}");
+		Assert.Contains("DialogText: Facebook login cancelled.", Play.Do("click Button3", "click FBShareBtn", "wait 1", "screen"));
+
+		// Logged in, the share uploads the screenshot and the profile over HTTPS.
+		Assert.Contains("WWW POST https://screenshots.example/ds-data/", Play.Do("click Button3", "click FBShareBtn", "wait 1"));
 	}
 
 	[Fact]

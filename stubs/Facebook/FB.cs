@@ -10,10 +10,10 @@ namespace Facebook.Unity
 
 		public static bool IsInitialized { get; private set; }
 
-		// Turns true only after a login answered by a successful LoginResult.
-		public static bool IsLoggedIn { get; private set; }
+		// Turns true only after a login answered by a successful LoginResult; a test's start sets it back.
+		public static bool IsLoggedIn { get; internal set; }
 
-		// The answer a test sets for the log-ins that follow; null gives the default answer, cancelled.
+		// The answer a test sets for the next log-in; null gives the default answer, cancelled.
 		internal static ILoginResult LoginResult;
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
@@ -36,6 +36,7 @@ namespace Facebook.Unity
 		static void LogIn(FacebookDelegate<ILoginResult> callback)
 		{
 			ILoginResult result = LoginResult ?? new Result("{\"cancelled\":true}", null, true);
+			LoginResult = null;
 			if (string.IsNullOrEmpty(result.Error) && !result.Cancelled)
 				IsLoggedIn = true;
 			if (callback != null)
