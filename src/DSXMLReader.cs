@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 public class DSXMLReader {
 	public DSXMLReader() {
@@ -21,7 +22,7 @@ public class DSXMLReader {
 	public float getXMLAttrFloat(XmlNode mo, string attrName, float defaultValue) {
 		float result = defaultValue;
 		if (mo.Attributes[attrName] != null) {
-			if (!float.TryParse(mo.Attributes[attrName].Value, out result)) {
+			if (!float.TryParse(mo.Attributes[attrName].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out result)) {
 				result = defaultValue;
 			}
 		}

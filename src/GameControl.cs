@@ -13,6 +13,7 @@ using TMPro;
 using UnityEngine.UI;
 using SmartLocalization;
 using UnityEngine.Advertisements;
+using System.Globalization;
 
 public class GameControl : MonoBehaviour
 {
@@ -287,12 +288,12 @@ public class GameControl : MonoBehaviour
 			return new Vector2(0f, 0f);
 		}
 		else
-		if(!float.TryParse(sc[0], out fx))
+		if(!float.TryParse(sc[0], NumberStyles.Float, CultureInfo.InvariantCulture, out fx))
 		{
 			return new Vector2(0f, 0f);
 		}
 		else
-		if(!float.TryParse(sc[1], out fy))
+		if(!float.TryParse(sc[1], NumberStyles.Float, CultureInfo.InvariantCulture, out fy))
 		{
 			return new Vector2(0f, 0f);
 		}

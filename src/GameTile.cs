@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// One tile of a tileset: its rectangle in a texture, collider data and custom properties, with the
@@ -94,9 +95,9 @@ public class GameTile
     if (_texture2d == null)
     {
       Sprite spr = getSprite();
-      // A sprite narrower than its texture is copied into its own texture; otherwise the texture
-      // is shared.
-      if (spr.rect.width != spr.texture.width)
+      // A sprite narrower or shorter than its texture is copied into its own texture; otherwise the
+      // texture is shared.
+      if (spr.rect.width != spr.texture.width || spr.rect.height != spr.texture.height)
       {
         Debug.Log("Create texture2d from sprite sheet");
 
@@ -180,7 +181,7 @@ public class GameTile
     float value = defaultValue;
     if (properties.ContainsKey(pname))
     {
-      if (!float.TryParse(properties[pname], out value))
+      if (!float.TryParse(properties[pname], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
       {
         value = defaultValue;
       }

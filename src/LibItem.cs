@@ -1,5 +1,6 @@
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// One item definition read from an items/item node. Most numeric stats are a base value plus a
@@ -144,13 +145,13 @@ public class LibItem
 	}
 	
 	/// <summary>
-	/// Parsing follows the current culture's number format. Text that doesn't parse yields
-	/// defaultValue.
+	/// Parsing takes '.' as the decimal separator whatever the device locale is. Text that doesn't
+	/// parse yields defaultValue.
 	/// </summary>
 	public float getXMLAttrFloat (XmlNode mo, string attrName, float defaultValue) {
 		float retVal = defaultValue;
 		if (mo.Attributes [attrName] != null) {
-			if (!float.TryParse (mo.Attributes [attrName].Value, out retVal)) {
+			if (!float.TryParse (mo.Attributes [attrName].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out retVal)) {
 				retVal = defaultValue;
 			}
 		}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// An object placed on the map; its own properties come first, then those of the tile it is based
@@ -115,7 +116,7 @@ public class MapObject
     float value = defaultValue;
     if (properties.ContainsKey(pname))
     {
-      if (!float.TryParse(properties[pname], out value))
+      if (!float.TryParse(properties[pname], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
       {
         if (tile != null)
         {

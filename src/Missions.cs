@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// A stage groups the asteroids whose init_stage_id equals its id; the name is a localization key.
@@ -433,7 +434,7 @@ public class Missions {
                     ad.init_stage_id = 0;
                     errs.Add("stage_id");
                 }
-                if (! float.TryParse(xn.Attributes["gravity"].Value, out ad.gravity)) {
+                if (! float.TryParse(xn.Attributes["gravity"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out ad.gravity)) {
                     ad.gravity = 0.01f;
                     errs.Add("gravity");
                 }
@@ -450,7 +451,7 @@ public class Missions {
                 }
 
                 ad.position = GameControl.control.TryParseVector2(xn.Attributes["position"].Value);
-                if (! float.TryParse(xn.Attributes["rotation_speed"].Value, out ad.init_rotation_speed)) {
+                if (! float.TryParse(xn.Attributes["rotation_speed"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out ad.init_rotation_speed)) {
                     ad.init_rotation_speed = 0f;
                     // is_starting is still false here since nothing sets it, so this error is
                     // never recorded.

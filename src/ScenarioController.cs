@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
+using System.Globalization;
 
 public class ScenarioController : BaseScenarioController
 {
@@ -216,7 +217,7 @@ public class ScenarioController : BaseScenarioController
                     int divider = areaStr.IndexOf('|');
                     if (divider >= 0)
                     {
-                        if (float.TryParse(areaStr.Substring(0, divider), out delay) == false)
+                        if (float.TryParse(areaStr.Substring(0, divider), NumberStyles.Float, CultureInfo.InvariantCulture, out delay) == false)
                             delay = 0.0f;
                         areaStr = areaStr.Substring(divider + 1);
                     }

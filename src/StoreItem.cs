@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Store listing that refers to a LibItem by ident, with a quantity, a price factor and a minimum
@@ -74,7 +75,7 @@ public class StoreItem
 	public float getXMLAttrFloat (XmlNode mo, string attrName, float defaultValue) {
 		float retVal = defaultValue;
 		if (mo.Attributes [attrName] != null) {
-			if (!float.TryParse (mo.Attributes [attrName].Value, out retVal)) {
+			if (!float.TryParse (mo.Attributes [attrName].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out retVal)) {
 				retVal = defaultValue;
 			}
 		}

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 public class TiledMap {
 	
@@ -63,7 +64,7 @@ public class TiledMap {
 	
 	public float getPropertyFloat( string pname, float defaultValue ) {
 		float r_flt=defaultValue;
-		if(properties.ContainsKey(pname) && float.TryParse( properties[pname], out r_flt )) {
+		if(properties.ContainsKey(pname) && float.TryParse( properties[pname], NumberStyles.Float, CultureInfo.InvariantCulture, out r_flt )) {
 			// properties made
 		} else {
 			r_flt = defaultValue;
@@ -127,7 +128,7 @@ public class TiledMap {
 
 	public float getXMLAttrFloat(XmlNode mo, string attrName, float defaultValue) {
 		float r_float = defaultValue;
-		if (mo.Attributes [attrName] != null && float.TryParse (mo.Attributes [attrName].Value, out r_float)) {
+		if (mo.Attributes [attrName] != null && float.TryParse (mo.Attributes [attrName].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out r_float)) {
 			// props length made
 		} else {
 			r_float = defaultValue;

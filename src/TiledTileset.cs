@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 public class TileSlope {
 	public float X;
@@ -114,10 +115,10 @@ public class TiledTileset {
 						float x=0f;
 						float y=0f;
 						if(slopes[js].Attributes["x"] != null) {
-							float.TryParse (slopes[js].Attributes["x"].Value, out x);
+							float.TryParse (slopes[js].Attributes["x"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out x);
 						}
 						if(slopes[js].Attributes["y"] != null) {
-							float.TryParse (slopes[js].Attributes["y"].Value, out y);
+							float.TryParse (slopes[js].Attributes["y"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out y);
 						}
 						// The bounds start as a zero-size rect at the object's position and grow
 						// to hold each point shifted by that position.
@@ -138,8 +139,8 @@ public class TiledTileset {
 								
 								float px = 0;
 								float py = 0;
-								float.TryParse (pxy[0], out px);
-								float.TryParse (pxy[1], out py);
+								float.TryParse (pxy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out px);
+								float.TryParse (pxy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out py);
 								ts.points.Add(new Vector2(px, py));
 								rt.xMin = Mathf.Min(px+x,rt.xMin);
 								rt.xMax = Mathf.Max(px+x,rt.xMax);
@@ -209,8 +210,8 @@ public class TiledTileset {
 		int tc = 1;
 		int colns = 1;
 		bool b_err = false;
-		if(!float.TryParse(node.Attributes["tilewidth"].Value, out tw))b_err=true;
-		if(!float.TryParse(node.Attributes["tileheight"].Value, out th))b_err=true;
+		if(!float.TryParse(node.Attributes["tilewidth"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out tw))b_err=true;
+		if(!float.TryParse(node.Attributes["tileheight"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out th))b_err=true;
 		if(!int.TryParse(node.Attributes["tilecount"].Value, out tc))b_err=true;
 		if(!int.TryParse(node.Attributes["columns"].Value, out colns))b_err=true;
 		// If any of the four tile values fails to parse, the read stops.
@@ -328,10 +329,10 @@ public class TiledTileset {
 					float x=0f;
 					float y=0f;
 					if(slopes[js].Attributes["x"] != null) {
-						float.TryParse (slopes[js].Attributes["x"].Value, out x);
+						float.TryParse (slopes[js].Attributes["x"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out x);
 					}
 					if(slopes[js].Attributes["y"] != null) {
-						float.TryParse (slopes[js].Attributes["y"].Value, out y);
+						float.TryParse (slopes[js].Attributes["y"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out y);
 					}
 					Rect rt = new Rect();
 					rt.x = x;
@@ -348,8 +349,8 @@ public class TiledTileset {
 							
 							float px = 0;
 							float py = 0;
-							float.TryParse (pxy[0], out px);
-							float.TryParse (pxy[1], out py);
+							float.TryParse (pxy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out px);
+							float.TryParse (pxy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out py);
 							ts.points.Add(new Vector2(px, py));
 							rt.xMin = Mathf.Min(px+x,rt.xMin);
 							rt.xMax = Mathf.Max(px+x,rt.xMax);
@@ -386,19 +387,19 @@ public class TiledTileset {
 				gtl.pivot = new Vector2(0.5f, 0.5f);
 				
 				float xt;
-				float.TryParse (objs[j].Attributes["x"].Value, out xt);
+				float.TryParse (objs[j].Attributes["x"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out xt);
 				gtl.X = xt;
 
 				float yt;
-				float.TryParse (objs[j].Attributes["y"].Value, out yt);
+				float.TryParse (objs[j].Attributes["y"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out yt);
 				gtl.Y = yt;
 
 				float wt;
-				float.TryParse (objs[j].Attributes["width"].Value, out wt);
+				float.TryParse (objs[j].Attributes["width"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out wt);
 				gtl.Width = wt;
 
 				float ht;
-				float.TryParse (objs[j].Attributes["height"].Value, out ht);
+				float.TryParse (objs[j].Attributes["height"].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out ht);
 				gtl.Height = ht;
 				
 				if(objs[j].Attributes["type"] != null) {

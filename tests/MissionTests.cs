@@ -143,6 +143,18 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void TheDataIsReadWithDotDecimalsOnADeviceThatWritesCommas()
+	{
+		Play.Start(culture: "ru-RU");
+		Play.Do("wait 4", "click PlayGameBtn", "wait 1", "click ExploreMissionBtn", "wait 0.5", "click StartMissionBtn", "wait 1");
+		Assert.Equal(0.25f, GameControl.control.items_library.getItem("fuelcell-1").power);
+		AsteroidData bruno = GameControl.control.missions.getAsteroidLibrary()["level1-2medium"];
+		Assert.Equal(new Vector2(0.2f, 0.1f), bruno.position);
+		Assert.Equal(new Vector2(-0.08f, 0.06f) / 1000f, bruno.speed);
+		Assert.Contains(Engine.FindAll<SFLight>(), l => l.intensity == 1.5f);
+	}
+
+	[Fact]
 	public void ShipFliesWithArrowKeysUnderGravitySpendingFuelAndTheBarrelRefuelsIt()
 	{
 		StartMission();

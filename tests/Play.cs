@@ -8,10 +8,11 @@ using UnityEngine;
 // returning what they print.
 public static class Play
 {
-	// keepSave starts again on the last start's save folder (its save file and PlayerPrefs), as the next launch does.
-	public static void Start(bool touch = false, bool keepSave = false)
+	// keepSave starts again on the last start's save folder (its save file and PlayerPrefs), as the next launch does;
+	// culture is the device's number format.
+	public static void Start(bool touch = false, bool keepSave = false, string culture = null)
 	{
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = culture != null ? new CultureInfo(culture) : CultureInfo.InvariantCulture;
 		CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
 		Engine.Reset();
 		GameControl.control = null;
