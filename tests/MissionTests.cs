@@ -21,9 +21,9 @@ public class MissionTests
 	static float ShipY { get { return ShipAt().y; } }
 
 	// From the start menu through the star map: the first mission is taken and started. The ship has landed when it returns.
-	static void StartMission(bool touch = false)
+	static void StartMission(bool touch = false, string culture = null)
 	{
-		Play.Start(touch);
+		Play.Start(touch, culture: culture);
 		Play.Do("wait 4", "click PlayGameBtn", "wait 1", "click ExploreMissionBtn", "wait 0.5", "click StartMissionBtn", "wait 8");
 	}
 
@@ -145,8 +145,7 @@ public class MissionTests
 	[Fact]
 	public void TheDataIsReadWithDotDecimalsOnADeviceThatWritesCommas()
 	{
-		Play.Start(culture: "ru-RU");
-		Play.Do("wait 4", "click PlayGameBtn", "wait 1", "click ExploreMissionBtn", "wait 0.5", "click StartMissionBtn", "wait 1");
+		StartMission(culture: "ru-RU");
 		Assert.Equal(0.25f, GameControl.control.items_library.getItem("fuelcell-1").power);
 		AsteroidData bruno = GameControl.control.missions.getAsteroidLibrary()["level1-2medium"];
 		Assert.Equal(new Vector2(0.2f, 0.1f), bruno.position);
