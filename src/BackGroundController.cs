@@ -41,10 +41,6 @@ public class BackgroundController : MonoBehaviour
         bkCamera.GetComponent<Camera>().orthographicSize = basicHeight / 2.0f / ppu;
         Debug.Log("Set Orthosize = " + ((basicHeight / 2.0f / ppu).ToString()));
 
-        // Start runs after CreateInstance, so autoscroll ends up on regardless of the isAutomove
-        // argument.
-        is_autoscroll = true;
-
         // Repeat wrapping is required because the offset is kept wrapped and the texture must
         // tile.
         gameObject.GetComponent<MeshRenderer>().material.mainTexture.wrapMode = TextureWrapMode.Repeat;

@@ -55,7 +55,7 @@ public class CollectableItem : MonoBehaviour {
 	}
 
 	public void MyTriggerEnter2D(Collider2D other) {
-		if (!isItemCollected && other == mainScene.character.GetComponent<PolygonCollider2D>()) {
+		if (!isItemCollected && mainScene != null && mainScene.character != null && other == mainScene.character.GetComponent<PolygonCollider2D>()) {
 			if (mainScene != null && mainScene.character != null) {
 				bool ok = mainScene.character.GetComponent<MainController>().CollectItem(libItem);
 				if (ok) {
@@ -69,7 +69,7 @@ public class CollectableItem : MonoBehaviour {
 		}
 	}
 	public void MyTriggerExit2D(Collider2D other) {
-		if (other == mainScene.character.GetComponent<PolygonCollider2D>()) {
+		if (mainScene != null && mainScene.character != null && other == mainScene.character.GetComponent<PolygonCollider2D>()) {
 		}
 	}
 

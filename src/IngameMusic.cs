@@ -107,7 +107,7 @@ public class IngameMusic : MonoBehaviour
 		{
 			nextSong = getRandomSong();
 		}
-		while(nextSong == currentSong);
+		while(nextSong == currentSong && musics.Length > 1);
 
 		t = 0;
 		ChangeMusicVolume(nextSong, 0f);
@@ -146,7 +146,7 @@ public class IngameMusic : MonoBehaviour
 			t += Time.deltaTime / fadeTime;
 			if(t >= 1f)
 			{
-				if(currentSong >= 0)
+				if(currentSong >= 0 && currentSong != nextSong)
 				{
 					ChangeMusicVolume(currentSong, 0f);
 					musics[currentSong].GetComponent<AudioSource>().Stop();
@@ -173,8 +173,9 @@ public class IngameMusic : MonoBehaviour
 			if(!isPlaying)
 			{
 				step = -1;
+				// nextSong is the playing song here, so it fades out from full as well.
 				fadingCurrentVolume = 1f;
-				fadingNextVolume = 0f;
+				fadingNextVolume = 1f;
 				fadingT = 0f;
 				break;
 			}

@@ -158,10 +158,12 @@ public class LandingZoneScript : MonoBehaviour, IScenarioMember
 	}
     
 	/// <summary>
-	/// Starts the receive sequence unconditionally, restarting any sequence already running.
+	/// Starts the receive sequence unconditionally, restarting any sequence already running; the
+	/// pad stays busy until the received ship has left it.
 	/// </summary>
 	public bool startReceiving()
 	{
+		isBusy = true;
 		sequenceType = SeqType.Receiving;
 		sequenceStep = RecSeq.StartingPause;
 		stepStartTime = Time.time;

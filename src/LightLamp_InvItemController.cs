@@ -51,9 +51,8 @@ public class LightLamp_InvItemController : InvItemController
 	public override void Prepare ()
 	{
 		if (mainController != null) {
-			mainController.PeripheralUpdate += Update;
-		} else {
 			mainController.PeripheralUpdate -= Update;
+			mainController.PeripheralUpdate += Update;
 		}
 		Update ();
 	}

@@ -41,8 +41,8 @@ public class MainController : MonoBehaviour
 	public float integratorSpeed = 5f;
 	// Tilt (in g) that gives full thrust is 1 / tiltSensitivity.
 	public float tiltSensitivity = 2f;
-	// Touch-pad drag speed to ship velocity.
-	public float touchPadScale = 0.1f;
+	// Touch-pad drag speed (canvas units a second, times the pad's velocityCoeff of 100) to ship velocity.
+	public float touchPadScale = 0.0001f;
 
 	private EngineInjector engines;
 	private DPadState dpad;

@@ -576,9 +576,9 @@ public class MainScene : MonoBehaviour
 			c.AddPaths(all_paths, PolyType.ptSubject, true);
 			// Merges all edge-collider outlines of the objects, system and overlay layers into as
 			// few polygons as possible. Each merged polygon becomes one shadow caster instead of
-			// one caster per tile. Under even-odd fill, an area covered by an even number of
-			// overlapping outlines counts as outside.
-			c.Execute(ClipType.ctUnion, solution, PolyFillType.pftEvenOdd, PolyFillType.pftEvenOdd);
+			// one caster per tile. Under non-zero fill, an area covered by overlapping outlines
+			// stays inside.
+			c.Execute(ClipType.ctUnion, solution, PolyFillType.pftNonZero, PolyFillType.pftNonZero);
 			for (int mm = 0; mm < solution.Count; mm++)
 			{
 				List<IntPoint> pr = solution[mm];
@@ -1058,10 +1058,9 @@ public class MainScene : MonoBehaviour
 	{
 		if (followers.ContainsKey(ident))
 		{
-			// Destroys the follower's object but leaves its ident in the dictionary. After this,
-			// AddFollower with the same ident returns false, and a later RemoveFollower destroys
-			// the object again.
+			// Destroys the follower's object and frees its ident for a later AddFollower.
 			Destroy(followers[ident].gameObject);
+			followers.Remove(ident);
 			return true;
 		}
 		return false;

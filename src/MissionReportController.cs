@@ -44,7 +44,7 @@ public class MissionReportController : MonoBehaviour {
                 result = "<sprite=5> "+Mathf.FloorToInt(money).ToString();
             }
         } else {
-            result = "<sprite=5> "+Mathf.FloorToInt(money).ToString();
+            result = "<sprite=5> "+Mathf.FloorToInt(Mathf.Abs(money)).ToString();
         }
         return result;
     }

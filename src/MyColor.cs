@@ -7,20 +7,20 @@ public class MyColor
 	}
 
 	/// <summary>
-	/// Reads 0xRRGGBBAA. Dividing by 256 makes 0xFF give 255/256, just under 1.
+	/// Reads 0xRRGGBBAA; 0xFF gives a full 1.
 	/// </summary>
 	public static Color fromHexAlpha(long hex)
 	{
-		return new Color(((hex & 0xFF000000) >> 24) / 256.0f,
-		((hex & 0x00FF0000) >> 16) / 256.0f,
-		((hex & 0x0000FF00) >> 8) / 256.0f,
-		((hex & 0x000000FF)) / 256.0f);
+		return new Color(((hex & 0xFF000000) >> 24) / 255.0f,
+		((hex & 0x00FF0000) >> 16) / 255.0f,
+		((hex & 0x0000FF00) >> 8) / 255.0f,
+		((hex & 0x000000FF)) / 255.0f);
 	}
 	public static Color fromHex(long hex)
 	{
-		return new Color(((hex & 0x00FF0000) >> 16) / 256.0f,
-		                 ((hex & 0x0000FF00) >> 8) / 256.0f,
-		                 ((hex & 0x000000FF)) / 256.0f);
+		return new Color(((hex & 0x00FF0000) >> 16) / 255.0f,
+		                 ((hex & 0x0000FF00) >> 8) / 255.0f,
+		                 ((hex & 0x000000FF)) / 255.0f);
 	}
 
 	/// <summary>

@@ -31,6 +31,7 @@ public class PerfectPixel : MonoBehaviour {
 
 	public GameObject mainCanvas;
     int lastSize;
+    int lastWidth;
     public float camera_ppu = 32;
 
     public float estimatedOrt = 7.5f;
@@ -49,6 +50,7 @@ public class PerfectPixel : MonoBehaviour {
 	{
         float width = Screen.height;
         lastSize = Screen.height;
+        lastWidth = Screen.width;
         camera_ppu = 32;
         // Aims for 32 pixels per unit: a 480 pixel tall screen gives 480 / 64 = 7.5 units of
         // half-height.
@@ -80,9 +82,8 @@ public class PerfectPixel : MonoBehaviour {
     }
 	
 	void Update () {
-        // Only the height is watched because the orthographic size depends only on it; a
-        // width-only change leaves the canvas scale stale.
-        if(lastSize != Screen.height)
+        // The orthographic size depends on the height, and the canvas scale on the width as well.
+        if(lastSize != Screen.height || lastWidth != Screen.width)
         {
             UpdateOrthoSize();
         }

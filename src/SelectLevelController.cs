@@ -805,9 +805,10 @@ public class SelectLevelController : MonoBehaviour
             }
 
             // For a full destroy, scan is empty and this divides by zero, giving Infinity, but the
-            // loop below never uses it. For a split, the base spacing is 360/N degrees plus a
-            // random extra turn.
-            float angle = 360f / scan.Count + 360f * Random.value;
+            // loop below never uses it. For a split, the fragments are spaced 360/N degrees apart
+            // and all turned by one random angle.
+            float angle = 360f / scan.Count;
+            float turn = 360f * Random.value;
             float speed = adata.speed.magnitude;
 
             for (int j = 0; j<scan.Count; j++)
@@ -822,9 +823,8 @@ public class SelectLevelController : MonoBehaviour
                         aAstData.is_active = false;
                     } else
                     {
-                        // The angle and speed are jittered by ±10% and the spin by ±25%. Because
-                        // ang grows with j, fragment 0 always leaves at angle 0.
-                        float ang = angle * j *(1 + (Random.value - 0.5f) * 0.2f);
+                        // The angle and speed are jittered by ±10% and the spin by ±25%.
+                        float ang = turn + angle * j *(1 + (Random.value - 0.5f) * 0.2f);
                         float spd = speed * (1 + (Random.value - 0.5f) * 0.2f);
                         aAstData.stage_id = adata.stage_id;
                         aAstData.coords = adata.coords;

@@ -35,9 +35,8 @@ public class TextFadeOut : MonoBehaviour
         nextStepTime = stepStartTime + (step == 1 ? timeFadeIn : (step == 2 ? timeToShow : (step == 3 ? timeFadeOut : 0.0f)));
       }
 
-      // With a zero-length step this divides by zero; Color.Lerp clamps, so the color still lands
-      // on its end value.
-      float pos = (Time.time - stepStartTime) / (nextStepTime - stepStartTime);
+      // A zero-length step is already over, so its color lands on the end value.
+      float pos = nextStepTime > stepStartTime ? (Time.time - stepStartTime) / (nextStepTime - stepStartTime) : 1f;
 
       switch (step)
       {

@@ -34,8 +34,12 @@ public class TouchPadState {
 			nowTime = Time.realtimeSinceStartup;
 			// prevSampleTime is set on pointer down, so the first delta covers only this drag.
 			float delta = nowTime - prevSampleTime;
+			// No time has passed since the last sample (the press came in this frame): the move is
+			// measured with the next one.
+			if (delta <= 0f)
+				return;
 			prevSampleTime = nowTime;
-			currentSpeed = (posCanvas - lastPos) * delta;
+			currentSpeed = (posCanvas - lastPos) / delta;
 			AddSpeedSample (currentSpeed);
 			lastPos = posCanvas;
 		}

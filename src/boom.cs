@@ -202,7 +202,7 @@ public class Boom : MonoBehaviour {
 						// the centre gets no push because its direction is zero.
 						Vector2 final = boomForce*relative.normalized*(Mathf.Pow(Mathf.Clamp01(1f-normalized/boomRadius),2));
 						// Add force
-						rb.AddRelativeForce(final,ForceMode2D.Impulse);
+						rb.AddForce(final,ForceMode2D.Impulse);
 					}
 				}
 			}

@@ -140,6 +140,8 @@ public class MissionTests
 		Assert.Contains("Trigger Event: lz1.ShipReceived", log);
 		Assert.True(Ship.shipIsActive);
 		Assert.Contains("Ship at (10, -52.7, 0)", Play.Do("wait 1", "show Ship"));
+		// The background moves with the asteroid's drift alone.
+		Assert.Equal(Scene.asteroidStatic.coords, Scene.background.bkOffset);
 	}
 
 	[Fact]
@@ -350,6 +352,9 @@ public class MissionTests
 	{
 		StartMission();
 		MineDropZone();
+		// The drop zone's follower is gone and its ident free again.
+		Assert.Equal(new[] { "lz1" }, Scene.followers.Keys);
+		Assert.True(Scene.AddFollower("dz1", Ship.gameObject, Color.red, 0.5f));
 		CollectCrystals();
 		string log = Land(10f) + Play.Do("wait 10");
 		Assert.Contains("Trigger Event: lz1.ShipSentBack", log);
@@ -395,9 +400,15 @@ public class MissionTests
 	{
 		StartMission();
 		// Full thrust up for 1.5 s: the ship hits the ceiling far too fast.
-		string log = Play.Do("key UpArrow 1.5", "wait 4");
+		string log = Play.Do("key UpArrow 1.5");
+		for (int i = 0; i < 40 && Ship.shipIsActive; i++)
+			log += Play.Do("wait 0.1");
 		Assert.Contains("Ship wrecked at speed", log);
 		Assert.False(Ship.shipIsActive);
+		// The mission ends 2 s later, and the playing song fades out over a second.
+		Play.Do("wait 2.3");
+		IngameMusic music = Scene.ingameMusic.GetComponent<IngameMusic>();
+		Assert.InRange(music.volumes[music.currentSong], 0.5f, 0.9f);
 		// The explosion (its prefab lives 5 s) is still going.
 		Assert.Equal(1, Count<Boom>());
 		Assert.Contains("Your ship was destroyed.", Play.Do("wait 2", "screen"));

@@ -16,7 +16,8 @@ namespace ClipperLib
 
 	public enum PolyFillType
 	{
-		pftEvenOdd
+		pftEvenOdd,
+		pftNonZero
 	}
 
 	public class Clipper
@@ -39,7 +40,7 @@ namespace ClipperLib
 			return ppg.Count > 0;
 		}
 
-		// Fills solution with the even-odd union of the added paths: outlines and holes, each a closed path.
+		// Fills solution with the union of the added paths under the subjects' fill rule: outlines and holes, each a closed path.
 		public bool Execute(ClipType clipType, List<List<IntPoint>> solution, PolyFillType subjFillType, PolyFillType clipFillType)
 		{
 			solution.Clear();
@@ -48,7 +49,7 @@ namespace ClipperLib
 			c.PreserveCollinear = false;
 			c.AddSubject(subjects);
 			C2.Paths64 union = new C2.Paths64();
-			c.Execute(C2.ClipType.Union, C2.FillRule.EvenOdd, union);
+			c.Execute(C2.ClipType.Union, subjFillType == PolyFillType.pftNonZero ? C2.FillRule.NonZero : C2.FillRule.EvenOdd, union);
 			foreach (C2.Path64 p in union)
 			{
 				List<IntPoint> path = new List<IntPoint>(p.Count);

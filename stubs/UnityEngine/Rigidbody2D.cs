@@ -25,12 +25,6 @@ namespace UnityEngine
 			AddForce(force, mode);
 		}
 
-		// The force is given in the body's own axes.
-		public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force)
-		{
-			AddForce(transform.rotation * (Vector3)relativeForce, mode);
-		}
-
 		internal float Mass { get { return Mathf.Max(mass, 0.0001f); } }
 	}
 }
