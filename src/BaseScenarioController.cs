@@ -299,12 +299,13 @@ public class BaseScenarioController : MonoBehaviour
     // go is a source object that sends an event
     public void OnTriggerEvent(GameObject go, string mapName, ScenarioElementEvent eventType, ITNode delay)
     {
-        MakeTrigger(new ScenarioTrigger(this, mapName, eventType, delay));
+        MakeDelayedTrigger(new ScenarioTrigger(this, mapName, eventType, delay));
     }
 
     /// <summary>
     /// Notifies the target object first, then runs every enabled record listening for that object
-    /// and event type. callerEvent is set only for the duration of each record's evaluation.
+    /// and event type. callerEvent is set for each record's evaluation, and a record queued with a
+    /// delay keeps it until its actions run.
     /// </summary>
     public virtual void MakeTrigger(ScenarioTrigger st)
     {
@@ -321,7 +322,8 @@ public class BaseScenarioController : MonoBehaviour
             {
                 sr.callerEvent = st;
                 ProcessRecordEvent(sr);
-                sr.callerEvent = null;
+                if (sr.delay < 0.01f)
+                    sr.callerEvent = null;
             }
         }
     }

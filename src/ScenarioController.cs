@@ -286,6 +286,9 @@ public class ScenarioController : BaseScenarioController
             case ScenarioFileArea.Repeat:
                 {
                     ITNode tn = tnd.ParseExpression(areaStr);
+                    // An empty section keeps the record's repeat count.
+                    if (tn == null)
+                        return false;
                     // A negative repeat count is clamped to 0, which means unlimited.
                     int rp = tn.Calculate().GetInt();
                     srt.repeatNum = Mathf.Max(0, rp);

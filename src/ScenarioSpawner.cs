@@ -38,7 +38,7 @@ public class ScenarioSpawner {
 
 		// Accepts "N" or "N-M" only; anything else in the first field rejects the line.
 		Regex re = new Regex(@"^((\d+)([\-]{1}(\d+))?)$");
-        Match ma = re.Match(strnum[0]);
+        Match ma = re.Match(strnum[0].Trim());
 		if (ma.Success)
 		{
 			int j1;
@@ -63,14 +63,15 @@ public class ScenarioSpawner {
 		}
 
 
-		if (strnum[1].Length < 1) {
+		// Spaces around each field, as after the commas above, are not part of it.
+		if (strnum[1].Trim().Length < 1) {
 			return false;
 		}
-		this.itemIdent = strnum[1];
-		if (strnum[2].Length < 1) {
+		this.itemIdent = strnum[1].Trim();
+		if (strnum[2].Trim().Length < 1) {
 			return false;
 		}
-		this.spawnAreaIdent = strnum[2];
+		this.spawnAreaIdent = strnum[2].Trim();
 		return true;
 	}
 }

@@ -35,7 +35,8 @@ public class ScenarioTextNotification : MonoBehaviour
 	public Vector2 offset;
 	public float lifeTime;
 	/// <summary>
-	/// Seconds per phase, keyed by STStep; the shown sequence lasts 4.9 s in total.
+	/// Seconds per phase, keyed by STStep; init sets Showing to the notice's lifetime, and with 3 s
+	/// the sequence lasts 4.9 s in total.
 	/// </summary>
 	Dictionary <int, float> sequence;
 	private float stepStartTime;
@@ -58,6 +59,7 @@ public class ScenarioTextNotification : MonoBehaviour
 		this.notificationColor = nc;
 		this.offset = ofs;
 		this.lifeTime = maxTime;
+		this.sequence[STStep.Showing] = maxTime;
 		this.gameObject.GetComponent <RectTransform>().localPosition = new Vector3(ofs.x, ofs.y, 0f);
 		this.gameObject.GetComponent <RectTransform>().localScale = Vector3.one;
 		this.sequenceStep = STStep.StartingPause;

@@ -240,6 +240,12 @@ public class TNode
                     }
                     else return null;
                 }
+                // An empty expression, as between two semicolons: the semicolon is left for
+                // ParseSequence to skip.
+                if (el.cls == TNodeElementClass.TNCLASS_DIVIDER && el.type == TNodeElementType.TNTYPE_SEMICOLON && current == null && unary_element_type == TNodeElementType.TNTYPE_NONE && level == 0 && !isParameter)
+                {
+                    return null;
+                }
                 //skip this element, we've got it
                 cc.inx++;
                 //check datatype of element
@@ -291,7 +297,7 @@ public class TNode
                         oper = el;
                         operand_found = true;
                     }
-                    else
+                    else if (el is TNodeDynamic)
                     {
                         //first - look ahead, for function or method
                         TNodeDynamic de = (TNodeDynamic)el;
@@ -338,6 +344,12 @@ public class TNode
                                     {
                                         throw new Exception("Unknown divider " + ppl.cls + ", " + ppl.type + " used to break parameter");
                                     }
+                                }
+                                // The input ended before the call's closing bracket.
+                                TNodeElement last = cc.getCurrent(-1);
+                                if (!(last.cls == TNodeElementClass.TNCLASS_BRACKET && last.type == TNodeElementType.TNTYPE_RIGHT_BRACKET))
+                                {
+                                    throw new Exception("Unexpected end of parameter list");
                                 }
                                 de.parameters = parameters;
                             }
@@ -541,6 +553,10 @@ public class TNode
                     //collect next element
                     wassum = 0;
                 }
+                else
+                {
+                    throw new Exception("Unexpected element " + el.cls + ", " + el.type + " found (binary operator expected)");
+                }
             }
         }
         // The loop exits only by return or throw, so this line is never reached in practice.
@@ -637,7 +653,7 @@ public class TNode
                 };
             }
             //syntax error found, second part of dynamic is expected
-            return null;
+            throw new Exception("Wrong name in position " + cur.savedPosition.ToString() + ", property name expected after the dot.");
         }
         return new TNodeDynamic(TNodeElementType.TNTYPE_VARIABLE, cur.savedPosition, this)
         {
@@ -983,7 +999,7 @@ public class TNode
     public string UnescapeString(string str)
     {
         //place escape sequences here, by unreversible way
-        string ret = Regex.Replace(str, @"\\[\'\""\\abfnrtv\?]", m =>
+        string ret = Regex.Replace(str, @"\\[\'\""\\abfnrtv\?]|\\u[0-9a-fA-F]{4}|\\U[0-9a-fA-F]{8}|\\[0-7]{1,3}", m =>
         {
             switch (m.Value)
             {
@@ -999,8 +1015,12 @@ public class TNode
                 case @"\t": return "\t";
                 case @"\v": return "\v";
                 case @"\?": return "?";
-                default:                //unknown
-                    return m.Value;
+                // \uXXXX and \UXXXXXXXX give the character of that hexadecimal code, \NNN of that
+                // octal one.
+                default:
+                    if (m.Value[1] == 'u') return ((char)Convert.ToInt32(m.Value.Substring(2), 16)).ToString();
+                    if (m.Value[1] == 'U') return char.ConvertFromUtf32(Convert.ToInt32(m.Value.Substring(2), 16));
+                    return ((char)Convert.ToInt32(m.Value.Substring(1), 8)).ToString();
             }
         });
         return ret;

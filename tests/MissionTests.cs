@@ -471,9 +471,19 @@ public class MissionTests
 		shown = Shown();
 		FlyTo(33f, Low, false, "field.CharacterEnter");
 		Assert.Contains("Crystals are somewhere here", AlertsSince(shown));
-		// spawn2's crystal, one of three, then out to the right.
+		// spawn2's crystal, one of three, then out to the right. A record with a delay reads the parameters of the
+		// event that queued it; an empty repeat section leaves its count.
+		ScenarioController sc = Scene.scenarioObject.GetComponent<ScenarioController>();
+		ScenarioRecord sr = new ScenarioRecord();
+		sc.SetPropertyFromString(sr, ScenarioFileArea.Event, "0.1|Cargo.OnItemCollected");
+		sc.SetPropertyFromString(sr, ScenarioFileArea.Do, "Mission.ShowAlert(\"Picked up \" + Event.Param1)");
+		Assert.False(sc.SetPropertyFromString(sr, ScenarioFileArea.Repeat, " "));
+		Assert.Equal(1, sr.repeatNum);
+		sc.records.Add(sr);
 		FlyTo(33f, Low);
+		shown = Shown();
 		Assert.Contains("Cargo.OnItemCollected", FlyTo(33f, -44f));
+		Assert.Contains("Picked up crystal-1", AlertsSince(shown));
 		shown = Shown();
 		FlyTo(44f, -44f, false, "field.CharacterExit");
 		Assert.Contains("Some crystals are left behind", AlertsSince(shown));

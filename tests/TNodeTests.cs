@@ -60,6 +60,7 @@ public class TNodeTests
 	[InlineData("\"n\" + 1", "n1")]
 	[InlineData("\"3\" * 2", "6")]
 	[InlineData("\"ore\" <> \"gold\"", "1")]
+	[InlineData("\"\\u0041\\101\\n\"", "AA\n")]
 	public void IntFloatAndStringValues(string exp, string result)
 	{
 		Assert.Equal(result, Run(exp));
@@ -99,9 +100,19 @@ public class TNodeTests
 		Assert.Equal(3, calls[1].parameters[0].Calculate().GetInt());
 	}
 
+	[Fact]
+	public void EmptyExpressionsBetweenSemicolonsAreSkipped()
+	{
+		Assert.Equal(2, tn.ParseSequence(";1;; 2;").Count);
+	}
+
 	[Theory]
 	[InlineData("1, 2")]
 	[InlineData("1 +")]
+	[InlineData("1 2")]
+	[InlineData(", 1")]
+	[InlineData("f(1,")]
+	[InlineData("Obj.1")]
 	public void BadDividersAndUnfinishedExpressionsThrow(string exp)
 	{
 		Assert.Throws<Exception>(() => tn.ParseSequence(exp));
