@@ -63,7 +63,7 @@ public class ScenarioSpawner {
 		}
 
 
-		// Spaces around each field, as after the commas above, are not part of it.
+		// Spaces around each field, as after the commas in "1-2, moon, item3class", are not part of it.
 		if (strnum[1].Trim().Length < 1) {
 			return false;
 		}
