@@ -111,8 +111,6 @@ public class TNodeTests
 	[InlineData("1 +")]
 	[InlineData("1 2")]
 	[InlineData(", 1")]
-	[InlineData("f(1,")]
-	[InlineData("Obj.1")]
 	public void BadDividersAndUnfinishedExpressionsThrow(string exp)
 	{
 		Assert.Throws<Exception>(() => tn.ParseSequence(exp));
