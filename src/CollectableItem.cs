@@ -55,8 +55,8 @@ public class CollectableItem : MonoBehaviour {
 	}
 
 	public void MyTriggerEnter2D(Collider2D other) {
-		if (!isItemCollected && mainScene != null && mainScene.character != null && other == mainScene.character.GetComponent<PolygonCollider2D>()) {
-			if (mainScene != null && mainScene.character != null) {
+		if (!isItemCollected && mainScene != null && mainScene.character != null) {
+			if (other == mainScene.character.GetComponent<PolygonCollider2D>()) {
 				bool ok = mainScene.character.GetComponent<MainController>().CollectItem(libItem);
 				if (ok) {
 					// Set as soon as the item is accepted so later trigger calls cannot collect it

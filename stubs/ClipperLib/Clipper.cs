@@ -16,7 +16,6 @@ namespace ClipperLib
 
 	public enum PolyFillType
 	{
-		pftEvenOdd,
 		pftNonZero
 	}
 
@@ -40,7 +39,7 @@ namespace ClipperLib
 			return ppg.Count > 0;
 		}
 
-		// Fills solution with the union of the added paths under the subjects' fill rule: outlines and holes, each a closed path.
+		// Fills solution with the non-zero union of the added paths: outlines and holes, each a closed path.
 		public bool Execute(ClipType clipType, List<List<IntPoint>> solution, PolyFillType subjFillType, PolyFillType clipFillType)
 		{
 			solution.Clear();
@@ -49,7 +48,7 @@ namespace ClipperLib
 			c.PreserveCollinear = false;
 			c.AddSubject(subjects);
 			C2.Paths64 union = new C2.Paths64();
-			c.Execute(C2.ClipType.Union, subjFillType == PolyFillType.pftNonZero ? C2.FillRule.NonZero : C2.FillRule.EvenOdd, union);
+			c.Execute(C2.ClipType.Union, C2.FillRule.NonZero, union);
 			foreach (C2.Path64 p in union)
 			{
 				List<IntPoint> path = new List<IntPoint>(p.Count);
