@@ -212,6 +212,7 @@ public class FBShare
 		screenTexture.ReadPixels(new Rect(0,0,Screen.width,Screen.height), 0, 0);
 		screenTexture.Apply();
 		byte[] dataToSave = screenTexture.EncodeToJPG(85);
+		Object.Destroy(screenTexture);
 
 		WWWForm wf = new WWWForm();
 		wf.AddField("action", "uploadimage"); //needed for the service to understand how to handle the request
@@ -258,6 +259,7 @@ public class FBShare
 		screenTexture.ReadPixels(new Rect(0,0,Screen.width,Screen.height), 0, 0);
 		screenTexture.Apply();
 		byte[] dataToSave = screenTexture.EncodeToJPG(85);
+		Object.Destroy(screenTexture);
 		
 		WWWForm wf = new WWWForm();
 		wf.AddField("action", "uploadimage"); //needed for the service to understand how to handle the request

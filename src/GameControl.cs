@@ -320,8 +320,14 @@ public class GameControl : MonoBehaviour
 	{
 		BinaryFormatter bf = new BinaryFormatter();
 		FileStream file = File.Create(playerDataFileName);
-		bf.Serialize(file, playerData.getPersistent());
-		file.Close();
+		try
+		{
+			bf.Serialize(file, playerData.getPersistent());
+		}
+		finally
+		{
+			file.Close();
+		}
 		Debug.Log("Game Saved.");
 	}
 	
@@ -336,12 +342,14 @@ public class GameControl : MonoBehaviour
 				PersistentData gd = (PersistentData) bf.Deserialize(file);
 				playerData.setFromPersistent(gd);
 			}
-			catch(SerializationException)
+			catch(Exception e) when (e is SerializationException || e is InvalidCastException)
 			{
-				file.Close();
 				return false;
 			}
-			file.Close();
+			finally
+			{
+				file.Close();
+			}
 			return true;
 		}
 		Debug.Log("LoadGame... file does not exist!");

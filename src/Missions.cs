@@ -129,7 +129,7 @@ public class MissionData : DSXMLReader, IScenarioMember {
     }
 
     public string getMissionName() {
-        if (GameControl.control.getCurrentLanguage() == "ru") return name_ru;
+        if (GameControl.control.getCurrentLanguage() == "ru" && name_ru.Length > 0) return name_ru;
         else return name;
     }
 

@@ -341,6 +341,7 @@ public class TiledMap {
 		}
 		// читаем слои объектов ---
 		
+		isReadOk = true;
 		return true;
 	}
 }

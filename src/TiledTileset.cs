@@ -268,6 +268,7 @@ public class TiledTileset {
 			
 			local_x_line_tile++;
 		}
+		isReadOk = true;
 		return true;
 	}
 
@@ -447,6 +448,7 @@ public class TiledTileset {
 				this.gameTiles.Add(gtl);
 			}
 		}
+		isReadOk = true;
 		return true;
 	}
 }
