@@ -245,7 +245,7 @@ public class AsteroidController : MonoBehaviour
 			{
 				// The countdown stops once negative; values at or below -50 never start the
 				// sequence.
-				if ((parentAstData.time_to_boom > -50.0f)) 
+				if (parentAstData.time_to_boom > -50.0f) 
 				{
 					// Start only once; afterwards the step timer drives progress.
 					if (sequenceStep < 0 )

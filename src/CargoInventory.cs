@@ -35,11 +35,11 @@ public class CargoInventory
 			return true;
 		}
 
-		int is_found = FindFirstItemByIdent (libIdent);
+		int itemId = FindFirstItemByIdent (libIdent);
 
 		// When full, a grouping item can still be stacked onto an existing entry; amount is not
 		// checked.
-		if (is_found > 0 && li.is_grouping) {
+		if (itemId > 0 && li.is_grouping) {
 			return true;
 		}
 

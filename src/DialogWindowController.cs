@@ -30,8 +30,8 @@ public class DialogWindowController : MonoBehaviour
 	{
 		// Loaded from Resources on every call and placed at the parent's position with z forced to
 		// 0.
-		GameObject gameObject = UnityEngine.Object.Instantiate((GameObject)Resources.Load("ItemPrefabs/DialogWindow"), new Vector3(parent.position.x, parent.position.y, 0f), Quaternion.identity, parent);
-		gameObject.GetComponent<DialogWindowController>().show(message, buttons, callback, dict);
+		GameObject window = Instantiate((GameObject)Resources.Load("ItemPrefabs/DialogWindow"), new Vector3(parent.position.x, parent.position.y, 0f), Quaternion.identity, parent);
+		window.GetComponent<DialogWindowController>().show(message, buttons, callback, dict);
 	}
 
 	private void Start()
@@ -46,8 +46,8 @@ public class DialogWindowController : MonoBehaviour
 	{
 		// Deactivated first so it stops drawing and taking clicks this frame, as Destroy only
 		// takes effect at frame end.
-		base.gameObject.SetActive(false);
-		UnityEngine.Object.Destroy(base.gameObject);
+		gameObject.SetActive(false);
+		Destroy(gameObject);
 	}
 
 	public void OnBtn1Click()
@@ -87,32 +87,32 @@ public class DialogWindowController : MonoBehaviour
 	{
 		resultCallback = callback;
 		text.GetComponent<TextMeshProUGUI>().text = GameControl.control.ReplaceTags(message, dict);
-		button1.SetActive(value: false);
-		button2.SetActive(value: false);
-		button3.SetActive(value: false);
+		button1.SetActive(false);
+		button2.SetActive(false);
+		button3.SetActive(false);
 		// Extra entries beyond three are ignored.
 		if (buttons.Length >= 3)
 		{
 			button1.GetComponentInChildren<TextMeshProUGUI>().text = GameControl.control.ReplaceTags(buttons[0], dict);
-			button1.SetActive(value: true);
+			button1.SetActive(true);
 			button2.GetComponentInChildren<TextMeshProUGUI>().text = GameControl.control.ReplaceTags(buttons[1], dict);
-			button2.SetActive(value: true);
+			button2.SetActive(true);
 			button3.GetComponentInChildren<TextMeshProUGUI>().text = GameControl.control.ReplaceTags(buttons[2], dict);
-			button3.SetActive(value: true);
+			button3.SetActive(true);
 		}
 		else if (buttons.Length == 2)
 		{
 			button1.GetComponentInChildren<TextMeshProUGUI>().text = GameControl.control.ReplaceTags(buttons[0], dict);
-			button1.SetActive(value: true);
+			button1.SetActive(true);
 			button2.GetComponentInChildren<TextMeshProUGUI>().text = GameControl.control.ReplaceTags(buttons[1], dict);
-			button2.SetActive(value: true);
+			button2.SetActive(true);
 		}
 		else if (buttons.Length == 1)
 		{
 			button3.GetComponentInChildren<TextMeshProUGUI>().text = GameControl.control.ReplaceTags(buttons[0], dict);
-			button3.SetActive(value: true);
+			button3.SetActive(true);
 		}
 		// An empty array shows text only, and then no button can close the window.
-		base.gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 	}
 }

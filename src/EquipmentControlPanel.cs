@@ -90,7 +90,7 @@ public class EquipmentControlPanel : MonoBehaviour
 	public void ShowPanel()
 	{
 		Redraw();
-		base.gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 	}
 
 	public void SetCurrentTab(int tabId)
@@ -223,18 +223,18 @@ public class EquipmentControlPanel : MonoBehaviour
 			btnClickSound.GetComponent<AudioSource>().Play();
 			StoreItem storeItem = GameControl.control.items_library.getStoreItem(selectedItem_0);
 			// Price is floored to whole money units before both the comparison and the deduction.
-			float num = Mathf.Floor(storeItem.getPrice());
+			float itemPrice = Mathf.Floor(storeItem.getPrice());
 			// Silently does nothing if the inventory cannot hold the item, before any money is
 			// checked.
 			if (!GameControl.control.playerData.inventory.isCanAdd(storeItem.libIdent, storeItem.num, InvItemPlace.Inventory))
 			{
 				return;
 			}
-			if (GameControl.control.playerData.money >= num)
+			if (GameControl.control.playerData.money >= itemPrice)
 			{
 				GameControl.control.playerData.inventory.AddItem(storeItem.libIdent, storeItem.num, InvItemPlace.Inventory);
 				// Money is passed as a negative amount to subtract.
-				Camera.main.GetComponent<SelectLevelController>().addMoney(0f - num);
+				Camera.main.GetComponent<SelectLevelController>().addMoney(-itemPrice);
 				Redraw();
 			}
 			else
@@ -253,16 +253,16 @@ public class EquipmentControlPanel : MonoBehaviour
 			if (itemData != null)
 			{
 				// Selling returns half the library cost rounded down: cost 15 gives 7.
-				float cost = Mathf.Floor((float)itemData.getLibItem().cost / 2f);
+				float cost = Mathf.Floor(itemData.getLibItem().cost / 2f);
 				// The cost is read before decreasing, since the item can be removed at zero.
 				if (!GameControl.control.playerData.inventory.DecreaseItemAmount(selectedItem_1))
 				{
 					return;
 				}
-				InvItem itemData2 = GameControl.control.playerData.inventory.getItemData(selectedItem_1);
+				InvItem itemLeft = GameControl.control.playerData.inventory.getItemData(selectedItem_1);
 				// The last unit sold removes the item, so the selection is cleared to avoid
 				// pointing at nothing.
-				if (itemData2 == null)
+				if (itemLeft == null)
 				{
 					selectedItem_1 = 0;
 				}

@@ -71,7 +71,7 @@ public class EquipmentPanelController : MonoBehaviour
 		removeElements();
 		itemsObjects.Clear();
 
-		RectTransform rt = (RectTransform)GetComponent<RectTransform>();
+		RectTransform rt = GetComponent<RectTransform>();
 		
 		// Cells are square and the panel is one cell wide. With height 400 and 4 items: cell
 		// 100x100, icon 64x64.
@@ -105,7 +105,7 @@ public class EquipmentPanelController : MonoBehaviour
 	public GameObject showPanelItem(RectTransform parent, Vector2 center, Vector2 size, int itemId)
 	{
 		// create item instance
-		GameObject goa = (GameObject)Instantiate(panelItemPrefab, center, Quaternion.identity);
+		GameObject goa = Instantiate(panelItemPrefab, center, Quaternion.identity);
         goa.GetComponent<RectTransform>().SetParent(parent);
 		
 		PanelItemController npc = goa.GetComponent<PanelItemController>();
@@ -122,7 +122,7 @@ public class EquipmentPanelController : MonoBehaviour
 	{
 		int itemId = item.itemId;
 
-		((MainScene)Camera.main.GetComponent<MainScene>()).activeItemActionClick(itemId, item.gameObject);
+		Camera.main.GetComponent<MainScene>().activeItemActionClick(itemId, item.gameObject);
 		// Rebuilds after the action, since using an item may change the panel contents.
 		RefreshAllPanels();
 	}
@@ -182,7 +182,7 @@ public class EquipmentPanelController : MonoBehaviour
 	private void createLibraryPanel()
 	{
         RectTransform rt = parentSubPanel.GetComponent<RectTransform>();
-		GameObject parentItem = (GameObject)Instantiate(itemsSubPanelPrefab, Vector3.zero, Quaternion.identity);
+		GameObject parentItem = Instantiate(itemsSubPanelPrefab, Vector3.zero, Quaternion.identity);
         parentItem.GetComponent<RectTransform>().SetParent(rt);
 		// The subpanel receives a link back to this panel before drawing.
 		parentItem.GetComponent<ItemSubPanel>().parentMainPanel = gameObject;

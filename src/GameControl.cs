@@ -205,9 +205,9 @@ public class GameControl : MonoBehaviour
 			Debug.Log("Game Data loaded ok.");
 		}
 
-		if(playerData.persistentVersion != "v3.2")
+		if(playerData.persistentVersion != PlayerData.currentPersistentVersion)
 		{
-			Debug.Log("Game Reset needed: " + playerData.persistentVersion + " != v3.2");
+			Debug.Log("Game Reset needed: " + playerData.persistentVersion + " != " + PlayerData.currentPersistentVersion);
 			playerData.ResetUserData();
 			SaveGame();
 		}
@@ -636,10 +636,10 @@ public class GameControl : MonoBehaviour
 		string asteroidName = control.playerData.currentFollowObjectIdent;
 		if(asteroidName != string.Empty)
 		{
-			AstData rma = control.playerData.FindAsteroidByName(asteroidName);
-			if(rma != null)
+			AstData ast = control.playerData.FindAsteroidByName(asteroidName);
+			if(ast != null)
 			{
-				return rma;
+				return ast;
 			}
 		}
 		

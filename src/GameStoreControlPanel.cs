@@ -167,7 +167,7 @@ public class GameStoreControlPanel : MonoBehaviour {
 
 
 			Dictionary<int, StoreItem> currentItems = GameControl.control.items_library.getBuyableItems ();
-			int nNextItems = currentItems.Count;
+			int nStoreItems = currentItems.Count;
 
 			itemCountText.GetComponent<Text>().text = GameControl.control.ReplaceTags ("[[GameStorePanel.YouCanBuy]]");
 
@@ -190,15 +190,15 @@ public class GameStoreControlPanel : MonoBehaviour {
 			
 			// Can be negative on a page past the end, in which case the filler loop below adds
 			// nothing.
-			int totalObjectsToCreate = Mathf.Min (nNextItems - startFromItem, itemsOnPage);
-			// Here nNextItems equals currentItems.Count, so this is just ceil(count /
+			int totalObjectsToCreate = Mathf.Min (nStoreItems - startFromItem, itemsOnPage);
+			// Here nStoreItems equals currentItems.Count, so this is just ceil(count /
 			// itemsOnPage): 16 items at 15 per page give 2 pages. An empty store gives 0, and the
 			// label then reads "1/0".
-			totalPages_0 = Mathf.CeilToInt ((float)Mathf.Max (nNextItems, currentItems.Count) / (float)itemsOnPage);
+			totalPages_0 = Mathf.CeilToInt ((float)Mathf.Max (nStoreItems, currentItems.Count) / (float)itemsOnPage);
 			
 			foreach(int storeItemId in currentItems.Keys) {
 				if (currentIndex >= startFromItem && currentIndex < startFromItem + itemsOnPage) {
-					GameObject storeItemObject = Instantiate (storeItemPrefab, storeItemPosition, Quaternion.identity, itemTransform) as GameObject;
+					GameObject storeItemObject = Instantiate (storeItemPrefab, storeItemPosition, Quaternion.identity, itemTransform);
 					storeItemObject.GetComponent<StoreItemController>().isSelected = selectedItem_0 > 0 && selectedItem_0 == storeItemId;
 					// Row 0 is drawn at the top: curY counts rows downward while Y grows upward,
 					// hence nRows - 1 - curY. The extra half cell is there because SetData takes a
@@ -224,7 +224,7 @@ public class GameStoreControlPanel : MonoBehaviour {
 			
 			// Создаем пустышку на сколько-то шагов вперед
 			for (; nCreatedItems < totalObjectsToCreate; nCreatedItems++) {
-				GameObject storeItemObject = Instantiate (storeItemPrefab, storeItemPosition, Quaternion.identity, itemTransform) as GameObject;
+				GameObject storeItemObject = Instantiate (storeItemPrefab, storeItemPosition, Quaternion.identity, itemTransform);
 				storeItemObject.GetComponent<StoreItemController>().SetData (0, new Vector2 (itemsLeft + itemSize * curX + itemSize/2, 
 				                                                      		                 55 + itemSize * (nRows - 1 - curY) + itemSize/2), 
 				                           		                     		new Vector2 (itemSizeInternal, itemSizeInternal),
@@ -331,7 +331,7 @@ public class GameStoreControlPanel : MonoBehaviour {
 			// The sale grid is sized by inventory capacity rather than by how many items are
 			// owned, so empty slots show as filler cells. The page count uses whichever of
 			// capacity and item count is larger.
-			int playerItemsCount = GameControl.control.playerData.inventory.capacity;
+			int inventoryCapacity = GameControl.control.playerData.inventory.capacity;
 
 			itemCountText.GetComponent<Text>().text = GameControl.control.ReplaceTags ("[[GameStorePanel.YouCanSell]]");
 
@@ -349,12 +349,12 @@ public class GameStoreControlPanel : MonoBehaviour {
 			
 			int nCreatedItems = 0;
 			
-			int totalObjectsToCreate = Mathf.Min (playerItemsCount - startFromItem, itemsOnPage);
-			totalPages_1 = Mathf.CeilToInt ((float)Mathf.Max (playerItemsCount, playerItems.Count) / (float)itemsOnPage);
+			int totalObjectsToCreate = Mathf.Min (inventoryCapacity - startFromItem, itemsOnPage);
+			totalPages_1 = Mathf.CeilToInt ((float)Mathf.Max (inventoryCapacity, playerItems.Count) / (float)itemsOnPage);
 			
 			foreach(int itemId in playerItems.Keys) {
 				if (currentIndex >= startFromItem && currentIndex < startFromItem + itemsOnPage) {
-					GameObject storeItemObject = Instantiate (panelItemPrefab, storeItemPosition, Quaternion.identity, itemTransform) as GameObject;
+					GameObject storeItemObject = Instantiate (panelItemPrefab, storeItemPosition, Quaternion.identity, itemTransform);
 					storeItemObject.GetComponent<PanelItemController>().isSelected = selectedItem_1 > 0 && selectedItem_1 == itemId;
 					storeItemObject.GetComponent<PanelItemController>().SetData (itemId, new Vector2 (itemsLeft + itemSize * curX + itemSize/2, 
 				                                                       		                        55 + itemSize * (nRows - 1 - curY) + itemSize/2), 
@@ -378,7 +378,7 @@ public class GameStoreControlPanel : MonoBehaviour {
 			
 			// Создаем пустышку на сколько-то шагов вперед
 			for (; nCreatedItems < totalObjectsToCreate; nCreatedItems++) {
-				GameObject storeItemObject = Instantiate (panelItemPrefab, storeItemPosition, Quaternion.identity, itemTransform) as GameObject;
+				GameObject storeItemObject = Instantiate (panelItemPrefab, storeItemPosition, Quaternion.identity, itemTransform);
 				storeItemObject.GetComponent<PanelItemController>().SetData (0, new Vector2 (itemsLeft + itemSize * curX + itemSize/2, 
 				                                                     		                 55 + itemSize * (nRows - 1 - curY) + itemSize/2), 
 				                           		                     		new Vector2 (itemSizeInternal, itemSizeInternal),
@@ -582,9 +582,9 @@ public class GameStoreControlPanel : MonoBehaviour {
 			if (selectedItem_1 > 0) {
 				btnClickSound.GetComponent<AudioSource> ().Play ();
 				
-				InvItem si = GameControl.control.playerData.inventory.getItemData (selectedItem_1);
-				if (si != null) {
-					float itemPrice = Mathf.Floor (si.getLibItem ().cost / 2f);
+				InvItem invItem = GameControl.control.playerData.inventory.getItemData (selectedItem_1);
+				if (invItem != null) {
+					float itemPrice = Mathf.Floor (invItem.getLibItem ().cost / 2f);
 					
 					// Removes one unit of the stack. If the stack is gone afterwards, the
 					// selection is cleared so the redraw does not look up a missing item. The

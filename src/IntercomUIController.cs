@@ -215,9 +215,8 @@ public class IntercomUIController : MonoBehaviour {
 
 			float unreadPos = curHeight;
 			bool isUnreadFound = false;
-			bool isNonReadMessages = false;
+			bool isReceivingMessages = false;
 			foreach (IntercomMessage im in ims) {
-				DialogData dd = im.getDialogData ();
 				GameObject go = Instantiate (MessagePrefab, new Vector3(0,0,0), Quaternion.identity, MessageContent.transform);
 				// A message already counting down keeps its timer; an unread, non-question message
 				// starts a 0.2 s read timer when first shown.
@@ -230,7 +229,7 @@ public class IntercomUIController : MonoBehaviour {
 				icmc.RenderMessage (im, curHeight);
 
 				if (im.receivingTimer > 0) {
-					isNonReadMessages = true;
+					isReceivingMessages = true;
 				}
 
 				// unreadPos is the top of the first unread or still-arriving message; with none it
@@ -255,11 +254,10 @@ public class IntercomUIController : MonoBehaviour {
 			curHeight += hicmc.totalHeight;
 
 			foreach (IntercomMessage im in questions) {
-				DialogData dd = im.getDialogData ();
 				GameObject go = Instantiate (QuestionPrefab, new Vector3(0,0,0), Quaternion.identity, MessageContent.transform);
 				ICQuestionController icmc = go.GetComponent<ICQuestionController> ();
 				// Questions can only be answered once no message is still being received.
-				icmc.RenderMessage (im, curHeight, !isNonReadMessages);
+				icmc.RenderMessage (im, curHeight, !isReceivingMessages);
 				icmc.OnClick += OnQuestionClick;
 				curHeight += icmc.totalHeight;
 			}

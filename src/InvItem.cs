@@ -64,8 +64,7 @@ public class InvItem
 
     public LibItem getLibItem()
     {
-        LibItem li = GameControl.control.items_library.getItem(libIdent);
-        return li;
+        return GameControl.control.items_library.getItem(libIdent);
     }
 
     private Sprite getLibIcon()

@@ -27,16 +27,16 @@ public class ItemLibrary
 	{
 		string lstext = GameControl.control.ReadTextResource(filename);
 		if (lstext != null) {
-			XmlDocument xmlTest = new XmlDocument ();
+			XmlDocument xmlDoc = new XmlDocument ();
 			// With no resolver, external DTDs and entities referenced by the resource are not
 			// fetched.
-			xmlTest.XmlResolver = null;
-			xmlTest.LoadXml (lstext);
+			xmlDoc.XmlResolver = null;
+			xmlDoc.LoadXml (lstext);
 			items.Clear ();
-			XmlNodeList omx = xmlTest.DocumentElement.SelectNodes ("//items/item");
-			for (int i = 0; i < omx.Count; i ++) {
+			XmlNodeList itemNodes = xmlDoc.DocumentElement.SelectNodes ("//items/item");
+			for (int i = 0; i < itemNodes.Count; i ++) {
 				LibItem li = new LibItem ();
-				if (li.ReadFromXMLNode(omx[i])) {
+				if (li.ReadFromXMLNode(itemNodes[i])) {
 					li.itemLibrary = this;
 					// Dictionary.Add throws on a duplicate ident, which aborts the load. Nodes
 					// rejected by ReadFromXMLNode are skipped.
@@ -47,16 +47,16 @@ public class ItemLibrary
 			// while parsing.
 			store_items.Clear ();
 			storeItemsAutoIncrement = 200000;
-			XmlNodeList omb = xmlTest.DocumentElement.SelectNodes ("//store/item");
-			for (int i = 0; i < omb.Count; i ++) {
-				StoreItem li = new StoreItem ();
+			XmlNodeList storeNodes = xmlDoc.DocumentElement.SelectNodes ("//store/item");
+			for (int i = 0; i < storeNodes.Count; i ++) {
+				StoreItem si = new StoreItem ();
 				// Set before parsing, since ReadFromXMLNode resolves the ident through this
 				// library.
-				li.itemLibrary = this;
-				if (li.ReadFromXMLNode(omb[i])) {
+				si.itemLibrary = this;
+				if (si.ReadFromXMLNode(storeNodes[i])) {
 					// Keys start at 200000 and rise in document order. Rejected entries take no
 					// number.
-					store_items.Add (storeItemsAutoIncrement, li);
+					store_items.Add (storeItemsAutoIncrement, si);
 					storeItemsAutoIncrement ++;
 				}
 			}
@@ -76,8 +76,8 @@ public class ItemLibrary
 
 	public StoreItem getStoreItem(int itemId)
 	{
-		StoreItem li;
-		return store_items.TryGetValue (itemId, out li) ? li : null;
+		StoreItem si;
+		return store_items.TryGetValue (itemId, out si) ? si : null;
 	}
 
 	public Dictionary<int, StoreItem> getBuyableItems()

@@ -25,11 +25,10 @@ public class MissionUserData
         {
             return null;
         }
-        Missions mm = GameControl.control.missions;
-        Dictionary<string, MissionData> ddmb = mm.getMissionsLibrary();
-        if (ddmb.ContainsKey(ident))
+        Dictionary<string, MissionData> lib = GameControl.control.missions.getMissionsLibrary();
+        if (lib.ContainsKey(ident))
         {
-            return ddmb[ident];
+            return lib[ident];
         }
         return null;
     }

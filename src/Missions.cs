@@ -54,8 +54,7 @@ public class GameShip {
 	}
 
 	public PDGameShip getPersistent() {
-		PDGameShip pd = new PDGameShip();
-		return pd;
+		return new PDGameShip();
 	}
 }
 
@@ -408,9 +407,9 @@ public class Missions {
             xd.LoadXml(missionsFile);
 
             this.asteroid_library.Clear();
-            XmlNodeList xlist = xd.DocumentElement.SelectNodes("//asteroids/asteroid");
-            for(int i=0;i<xlist.Count;i++) {
-                XmlNode xn = xlist[i];
+            XmlNodeList asteroidNodes = xd.DocumentElement.SelectNodes("//asteroids/asteroid");
+            for(int i=0;i<asteroidNodes.Count;i++) {
+                XmlNode xn = asteroidNodes[i];
                 AsteroidData ad = new AsteroidData();
                 // Every asteroid attribute is read directly, so a missing one throws instead of
                 // falling back to the defaults below.
@@ -469,51 +468,51 @@ public class Missions {
             }
 
             this.stages_library.Clear();
-            XmlNodeList xlist2 = xd.DocumentElement.SelectNodes("//stages/stage");
-            for(int i=0;i<xlist2.Count;i++) {
-                XmlNode xn = xlist2[i];
-                GameStage ad = new GameStage();
-                ad.name =  xn.Attributes["name"].Value;
+            XmlNodeList stageNodes = xd.DocumentElement.SelectNodes("//stages/stage");
+            for(int i=0;i<stageNodes.Count;i++) {
+                XmlNode xn = stageNodes[i];
+                GameStage st = new GameStage();
+                st.name =  xn.Attributes["name"].Value;
                 // A stage with an unparsable id takes id 0, which collides with any other id-0
                 // stage.
-                if (! int.TryParse(xn.Attributes["id"].Value, out ad.id)) {
-                    ad.id = 0;
+                if (! int.TryParse(xn.Attributes["id"].Value, out st.id)) {
+                    st.id = 0;
                 }
 
-                this.stages_library.Add(ad.id, ad);
+                this.stages_library.Add(st.id, st);
             }
 
             // Missions are read after asteroids because isValid checks the asteroid library.
             this.missions_library.Clear();
-            XmlNodeList xlist3 = xd.DocumentElement.SelectNodes("//missions/mission");
-            for(int i=0;i<xlist3.Count;i++) {
-                XmlNode xn = xlist3[i];
-                MissionData ad = new MissionData();
+            XmlNodeList missionNodes = xd.DocumentElement.SelectNodes("//missions/mission");
+            for(int i=0;i<missionNodes.Count;i++) {
+                XmlNode xn = missionNodes[i];
+                MissionData md = new MissionData();
                 // Invalid entries are skipped silently; repeated idents throw.
-                if (ad.ReadFromXmlNode(xn)) {
-                    this.missions_library.Add(ad.ident, ad);
+                if (md.ReadFromXmlNode(xn)) {
+                    this.missions_library.Add(md.ident, md);
                 }
             }
 
 
             this.dialogs_library.Clear();
-            XmlNodeList xlist4 = xd.DocumentElement.SelectNodes("//dialogs/dialog");
-            for(int i=0;i<xlist4.Count;i++) {
-                XmlNode xn = xlist4[i];
-                DialogData ad = new DialogData();
-                if (ad.ReadFromXmlNode(xn)) {
-                    this.dialogs_library.Add(ad.ident, ad);
+            XmlNodeList dialogNodes = xd.DocumentElement.SelectNodes("//dialogs/dialog");
+            for(int i=0;i<dialogNodes.Count;i++) {
+                XmlNode xn = dialogNodes[i];
+                DialogData dd = new DialogData();
+                if (dd.ReadFromXmlNode(xn)) {
+                    this.dialogs_library.Add(dd.ident, dd);
                 }
             }
 
 
             this.characters_library.Clear();
-            XmlNodeList xlist5 = xd.DocumentElement.SelectNodes("//characters/character");
-            for(int i=0;i<xlist5.Count;i++) {
-                XmlNode xn = xlist5[i];
-                CharacterData ad = new CharacterData();
-                if (ad.ReadFromXmlNode(xn)) {
-                    this.characters_library.Add(ad.ident, ad);
+            XmlNodeList characterNodes = xd.DocumentElement.SelectNodes("//characters/character");
+            for(int i=0;i<characterNodes.Count;i++) {
+                XmlNode xn = characterNodes[i];
+                CharacterData cd = new CharacterData();
+                if (cd.ReadFromXmlNode(xn)) {
+                    this.characters_library.Add(cd.ident, cd);
                 }
             }
         

@@ -40,17 +40,17 @@ public class PlayerData
         foreach (MissionUserData mud in missionsUserData.Values)
         {
             // Missions whose ident is missing from the library are skipped.
-            MissionData edit = mud.getMissionLib();
-            if (edit != null)
+            MissionData missionLib = mud.getMissionLib();
+            if (missionLib != null)
             {
-                string astident = edit.ast_ident;
-                if (edit.level <= (currentLevel+3) && mud.status < MissionStatus.Completed)
+                string astident = missionLib.ast_ident;
+                if (missionLib.level <= (currentLevel+3) && mud.status < MissionStatus.Completed)
                 {
                     if (missions.ContainsKey(astident))
                     {
                         // On a level tie the mission met first is kept, which depends on
                         // dictionary order.
-                        if (missions[astident].getMissionLib().level > edit.level)
+                        if (missions[astident].getMissionLib().level > missionLib.level)
                         {
                             missions[astident] = mud;
                         }
@@ -205,7 +205,7 @@ public class PlayerData
             }
         }
 
-        string da_test = "level1-1small";
+        string startFollowObjectIdent = "level1-1small";
 
         /* заносим миссии */
         Dictionary<string, MissionData> lib = GameControl.control.missions.getMissionsLibrary();
@@ -225,7 +225,7 @@ public class PlayerData
         money = 250;
         videoAdsAccepted = false;
         nextVideoAdsTime = DateTime.MinValue;
-        currentFollowObjectIdent = da_test;
+        currentFollowObjectIdent = startFollowObjectIdent;
 
         /* набор 1 Стартовый */
         inventory.Reset();

@@ -23,7 +23,7 @@ public class ReplacebleText : MonoBehaviour
     /// </summary>
     public void copySafely()
     {
-        if (is_copied == false)
+        if (!is_copied)
         {
             textTemplate = (GetComponent<UnityEngine.UI.Text>() != null) ? GetComponent<UnityEngine.UI.Text>().text :
                                 (GetComponent<TextMeshProUGUI>() != null) ? GetComponent<TextMeshProUGUI>().text :

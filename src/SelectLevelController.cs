@@ -157,7 +157,7 @@ public class SelectLevelController : MonoBehaviour
         ActivatePanel(SLCPanel.Asteroids, false, true);
         RedrawAsteroids();
         ShowCurrentLevel();
-        moneyText.GetComponent<TMPro.TextMeshProUGUI>().text = string.Format("{0:N0}", GameControl.control.playerData.money);
+        moneyText.GetComponent<TextMeshProUGUI>().text = string.Format("{0:N0}", GameControl.control.playerData.money);
         UpdateVideoAdsIcon();
     }
 
@@ -291,7 +291,7 @@ public class SelectLevelController : MonoBehaviour
 
     public GameObject showAsteroidOnScene(AstData adata, bool is_locked, string mission_ident)
     {
-        GameObject newAsteroid = (GameObject)Instantiate(asteroidPrefab, asteroidGroup.transform.position, Quaternion.identity, asteroidGroup.transform); 
+        GameObject newAsteroid = Instantiate(asteroidPrefab, asteroidGroup.transform.position, Quaternion.identity, asteroidGroup.transform);
 
         newAsteroid.GetComponent<AsteroidController>().Initialize(parentCanvas, adata, is_locked, this, mission_ident);
 
@@ -421,8 +421,7 @@ public class SelectLevelController : MonoBehaviour
 
             // Frame-rate dependent exponential approach: at 60 fps each frame covers about 5/60 ≈
             // 8% of the remaining distance.
-            var newOffset = Vector2.Lerp(c_old, c_asteroid, Time.deltaTime * 5);
-            bkOffset = newOffset;
+            bkOffset = Vector2.Lerp(c_old, c_asteroid, Time.deltaTime * 5);
 
             if (adata.afterMissionSeqType==AfterMissionSequenceType.AsteroidBoom)
             {
@@ -430,7 +429,7 @@ public class SelectLevelController : MonoBehaviour
                 // started, so the timer display is skipped for it.
                 if (adata.time_to_boom > -50) updateCountDownTimer();
             }
-        };
+        }
 
         background.setCoords(bkOffset);
 
@@ -790,32 +789,32 @@ public class SelectLevelController : MonoBehaviour
                     Destroy(trans.GetChild(i).gameObject);
                 }
             }
-            List<string> scan = new List<string>();
+            List<string> parts = new List<string>();
             if(!is_destroy)
             {
                 string[] asts = adata.getParts();
                 for(int j = 0; j< asts.Length; j++)
                 {
-                    scan.Add(asts[j]);
+                    parts.Add(asts[j]);
                 }
-                Debug.Log("Split to "+ scan.Count +" parts");
+                Debug.Log("Split to "+ parts.Count +" parts");
             } else
             {
                 Debug.Log("Completely destroy");
             }
 
-            // For a full destroy, scan is empty and this divides by zero, giving Infinity, but the
+            // For a full destroy, parts is empty and this divides by zero, giving Infinity, but the
             // loop below never uses it. For a split, the fragments are spaced 360/N degrees apart
             // and all turned by one random angle.
-            float angle = 360f / scan.Count;
+            float angle = 360f / parts.Count;
             float turn = 360f * Random.value;
             float speed = adata.speed.magnitude;
 
-            for (int j = 0; j<scan.Count; j++)
+            for (int j = 0; j<parts.Count; j++)
             {
-                if (GameControl.control.asteroid_library.ContainsKey(scan[j]))
+                if (GameControl.control.asteroid_library.ContainsKey(parts[j]))
                 {
-                    var aAstData = GameControl.control.playerData.addAsteroidToUser(scan[j]);
+                    var aAstData = GameControl.control.playerData.addAsteroidToUser(parts[j]);
                     // A fragment the player has already destroyed stays inactive and is not
                     // respawned.
                     if(aAstData.is_destroyed)
@@ -1181,8 +1180,7 @@ public class SelectLevelController : MonoBehaviour
 
     public void FBShareBtn()
     {
-        FBShare fbshare = GameControl.control.fbshare;
-        fbshare.Share(FBShareCallback);
+        GameControl.control.fbshare.Share(FBShareCallback);
     }
 
     protected void FBShareCallback (int errorCode, string errorText)

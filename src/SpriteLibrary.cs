@@ -12,8 +12,7 @@ public class SpriteLibrary
   {
     spriteList = new Dictionary<string, Sprite>();
 
-    Sprite[] sprites;
-    sprites = Resources.LoadAll<Sprite>(filePath);
+    Sprite[] sprites = Resources.LoadAll<Sprite>(filePath);
     if (sprites != null)
     {
       foreach (Sprite sprite in sprites)

@@ -435,7 +435,7 @@ public class StartMenuScript : MonoBehaviour
 
 
     // Near-zero alpha deactivates the screen instead of drawing it invisible.
-    if ((scAlpha1 < 0.01f))
+    if (scAlpha1 < 0.01f)
     {
       backgroundScreen1.SetActive(false);
     }
@@ -445,7 +445,7 @@ public class StartMenuScript : MonoBehaviour
       backgroundScreen1.SetActive(true);
     }
 
-    if ((scAlpha2 < 0.01f))
+    if (scAlpha2 < 0.01f)
     {
       backgroundScreen2.SetActive(false);
     }
@@ -523,9 +523,7 @@ public class StartMenuScript : MonoBehaviour
       {
         totalPixelsMove = 1e-3f;
       }
-      float dy = currentIntroTextPosition + (v.y / totalPixelsMove);
-
-      setIntroTextPosition(dy);
+      setIntroTextPosition(currentIntroTextPosition + (v.y / totalPixelsMove));
     }
 
     if (isAboutShown)
@@ -536,9 +534,7 @@ public class StartMenuScript : MonoBehaviour
       {
         totalPixelsMove = 1e-3f;
       }
-      float dy = currentAboutTextPosition + (v.y / totalPixelsMove);
-
-      setAboutTextPosition(dy);
+      setAboutTextPosition(currentAboutTextPosition + (v.y / totalPixelsMove));
     }
 
   }
