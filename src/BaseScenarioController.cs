@@ -112,8 +112,7 @@ public class BaseScenarioController : MonoBehaviour
                     // Properties bundled to objects
                     if ((s != String.Empty) && (scenarioObjects.ContainsKey(s)) && (scenarioObjects[s] != null))
                     {
-                        TNodeValue res = scenarioObjects[s].GetScenarioVariable(dyn.propertyName);
-                        return res;
+                        return scenarioObjects[s].GetScenarioVariable(dyn.propertyName);
                     }
                     break;
                 }
@@ -181,17 +180,16 @@ public class BaseScenarioController : MonoBehaviour
                 // The N >= 1 check stops "Param0" from indexing -1.
                 if ((n >= 1) && (currentRecord.callerEvent.parameters.Count >= n))
                 {
-                    TNodeValue tnv = currentRecord.callerEvent.parameters[n-1].Calculate();
-                    return tnv;
+                    return currentRecord.callerEvent.parameters[n-1].Calculate();
                 }
             } else
                 switch (vname)
                 {
                     default:
-                        return (float)0.0f;
+                        return 0.0f;
                 }
         }
-        return (float)0.0f;
+        return 0.0f;
     }
 
     public TNodeValue SetLocalVariable(string vname, TNodeValue v)

@@ -31,7 +31,7 @@ public class GameScenarioController : BaseScenarioController
     public IScenarioMember CreateElementFromDialog(DialogData dd, Intercom icom)
     {
         string icomName = icom.getMapName();
-        IScenarioMember icomSM = (IScenarioMember)(icom);
+        IScenarioMember icomSM = icom;
 
         Dictionary<int, ScenarioRecord> drl = new Dictionary<int, ScenarioRecord>();
 

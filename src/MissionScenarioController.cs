@@ -36,9 +36,9 @@ public class MissionSubTask
             return false;
         // If it is a 'strict' task - it is completed if we just touch it
         if (requiredNum == -1)
-            return currentNum >= 1 ? true : false;
+            return currentNum >= 1;
         // Otherwise - numbers are important
-        return currentNum >= requiredNum ? true : false;
+        return currentNum >= requiredNum;
     }
 
     public void SetNum(int n)
@@ -237,7 +237,7 @@ public class MissionScenarioController : MonoBehaviour, IScenarioMember
                             if (prm.Count >= 3)
                             {
                                 int imInt = prm[2].Calculate().GetInt();
-                                st.isMandatory = imInt != 0 ? true : false;
+                                st.isMandatory = imInt != 0;
                                 if (prm.Count >= 4)
                                 {
                                     st.currentNum = prm[3].Calculate().GetInt();
@@ -356,7 +356,7 @@ public class MissionScenarioController : MonoBehaviour, IScenarioMember
                         GameObject go = null;
                         // The follower must be an object registered with the scene's
                         // ScenarioController, not with the controller that made this call.
-                        IScenarioMember isb = (IScenarioMember)(mainScene.scenarioObject.GetComponent<ScenarioController>().GetObject(mapName));
+                        IScenarioMember isb = mainScene.scenarioObject.GetComponent<ScenarioController>().GetObject(mapName);
                         if (isb != null)
                         {
                             go = ((MonoBehaviour)(isb)).gameObject;

@@ -34,6 +34,6 @@ public class ScenarioCondition
         Debug.Log("Calculate condition: " + tn.ToXMLString());
         int condRes = tn.Calculate().GetInt();
         Debug.Log("Result = " + condRes);
-        return condRes == 0 ? false : true;
+        return condRes != 0;
     }
 }

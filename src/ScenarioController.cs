@@ -44,13 +44,12 @@ public class ScenarioController : BaseScenarioController
     {
         if (isClear == true)
             Clear();
-        string cd = "maps/";
-        string ost = cd + filename + ".txt";
-        string txt = GameControl.control.ReadTextResource(ost);
+        string resourcePath = "maps/" + filename + ".txt";
+        string txt = GameControl.control.ReadTextResource(resourcePath);
 
         if (txt == null)
         {
-            Debug.Log("No scenario resource found: '" + ost + "'");
+            Debug.Log("No scenario resource found: '" + resourcePath + "'");
             return false;
         }
         else
@@ -254,8 +253,7 @@ public class ScenarioController : BaseScenarioController
                 }
             case ScenarioFileArea.Do:
                 {
-                    List<ITNode> lsa = tnd.ParseSequence(areaStr);
-                    srt.actions = lsa;
+                    srt.actions = tnd.ParseSequence(areaStr);
                     break;
                 }
             case ScenarioFileArea.Condition:

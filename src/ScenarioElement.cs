@@ -88,7 +88,6 @@ public class ScenarioElement : MonoBehaviour, IScenarioMember
 	}
 
 	public TNodeValue CustomFunctionCall (TNodeDynamic dyn) {
-		TNodeValue tnr = new TNodeValue();
-		return tnr;
+		return new TNodeValue();
 	}
 }

@@ -111,7 +111,6 @@ public class ScenarioHintController : MonoBehaviour, IScenarioMember
 	}
 
 	public TNodeValue CustomFunctionCall (TNodeDynamic dyn) {
-		TNodeValue tnr = new TNodeValue();
-		return tnr;
+		return new TNodeValue();
 	}
 }

@@ -31,7 +31,7 @@ public class ScenarioNotificationController : MonoBehaviour
 	}
 
 	public void addNotification(string text, NotificationColor nc, Vector3 baseOffset) {
-		GameObject newGO = (GameObject) Instantiate(this.tnPrefab, gameObject.transform);
+		GameObject newGO = Instantiate(this.tnPrefab, gameObject.transform);
 		ScenarioTextNotification stn = newGO.GetComponent <ScenarioTextNotification>();
 		// Dividing by this object's y scale keeps the lift in parent units; with scale 0.5, offset
 		// y 1 and initialY 0.5 the child gets 3. Notices are never removed from ntObjects after

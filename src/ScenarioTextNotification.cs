@@ -155,7 +155,7 @@ public class ScenarioTextNotification : MonoBehaviour
 						this.textObject.SetActive(true);
 					}
 					// Rotation goes from 90 to 0 degrees, flipping the text into view.
-					this.textObject.transform.localRotation = Quaternion.AngleAxis(90f - p * (90f), Vector3.up);
+					this.textObject.transform.localRotation = Quaternion.AngleAxis(90f - p * 90f, Vector3.up);
 					break;
 				}
 				case STStep.Showing: {
@@ -171,7 +171,7 @@ public class ScenarioTextNotification : MonoBehaviour
 					}
 					// Tips the text back by up to 88 degrees rather than 90, so it never fully
 					// vanishes before PostEffect.
-					this.textObject.GetComponent <RectTransform>().localRotation = Quaternion.AngleAxis(p * (88f), Vector3.right);
+					this.textObject.GetComponent <RectTransform>().localRotation = Quaternion.AngleAxis(p * 88f, Vector3.right);
 					break;
 				}
 				case STStep.PostEffect: {

@@ -33,16 +33,16 @@ public class SpawnArea
         System.Random rnd = new System.Random(rnd_str.GetHashCode());
         // Picks a count in the inclusive range fromNum..toNum. For example, (2, 4) gives 2, 3 or
         // 4. Next throws if toNum + 1 is less than fromNum.
-        int num = rnd.Next(fromNum, toNum + 1);
-        if (num < 1)
+        int count = rnd.Next(fromNum, toNum + 1);
+        if (count < 1)
             return;
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < count; i++)
         {
             // Segments are picked with repetition, so one segment can receive several items.
             int spawnIndex = rnd.Next(0, segments.Count);
             GameObject spawn_go = segments[spawnIndex];
             Vector3 pos = spawn_go.transform.position;
-            bool spawned = CollectableItem.Spawn(mainScene, pos, itemIdent, Vector2.zero);        
+            CollectableItem.Spawn(mainScene, pos, itemIdent, Vector2.zero);
         }
 
     }

@@ -204,11 +204,10 @@ public class TNode
     {
         TNodeNode top = null;
         TNodeNode current = null;
-        ITNode operand = null;
         // Parser state machine: 0 waits for an operand, a unary operator or a left bracket; 1
         // waits for a binary operator or for an end marker (semicolon, comma, right bracket or end
         // of input).
-        int wassum = 0;//flag that means what we have already parsed - 0 - unary_operand_element, 1 - operator
+        int parseState = 0;//flag that means what we have already parsed - 0 - unary_operand_element, 1 - operator
         bool eof = false;
         // Becomes true once a binary operator has been read. From then on, reaching the end or a
         // right bracket while an operand is awaited is an error.
@@ -216,7 +215,7 @@ public class TNode
         TNodeElementType unary_element_type = TNodeElementType.TNTYPE_NONE;
         while (!eof)
         {
-            if (wassum == 0)
+            if (parseState == 0)
             {
                 //we are waiting for unary operators, operand, or left bracket
                 TNodeElement el = cc.getCurrent();
@@ -383,9 +382,8 @@ public class TNode
                             current.element2 = oper;
                         }
                         //go to next state
-                        operand = null;
                         //collect next operator
-                        wassum = 1;
+                        parseState = 1;
                     }
                     else
                     {
@@ -551,7 +549,7 @@ public class TNode
                         throw new Exception("Unexpected binary operator (no first operand detected)");
                     }
                     //collect next element
-                    wassum = 0;
+                    parseState = 0;
                 }
                 else
                 {
@@ -669,14 +667,14 @@ public class TNode
         //2. int+"e"+int (int exponent)
         //3. int+""+"."+int+(""/"E"/"e"+int) - (int/double value)
         cur.savePosition();
-        char c_higher = cur.getCurrent();
+        char firstChar = cur.getCurrent();
         cur.inx++;
-        char cnt_off = cur.getCurrent();
+        char nextChar = cur.getCurrent();
         bool numberDetected = false;
         TNodeElementType t_number = TNodeElementType.TNTYPE_INTEGER_NUMBER;
         // A hex literal needs "0x" followed by at least one hex digit and no letter right after
         // the digits. Substring(2) removes the prefix before parsing.
-        if (c_higher == '0' && (cnt_off == 'x' || cnt_off == 'X'))
+        if (firstChar == '0' && (nextChar == 'x' || nextChar == 'X'))
         {
             //case 1.0 - hexademical
             cur.inx++;
@@ -793,7 +791,7 @@ public class TNode
             }
             float fnum;
             // InvariantCulture keeps '.' as the decimal separator whatever the device locale is.
-            if (float.TryParse(str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out fnum))
+            if (float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out fnum))
             {
                 ret.SetFloat(fnum);
                 return ret;

@@ -62,7 +62,7 @@ public enum TNodeElementClass
 }
 
 /// <summary>
-/// Older name for the operator of a TNodeNode: TNOP_NONE is a node holding just element1.
+/// The operator of a TNodeNode: TNOP_NONE is a node holding just element1.
 /// </summary>
 public static class TNodeOperator
 {
