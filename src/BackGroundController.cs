@@ -16,10 +16,10 @@ public class BackgroundController : MonoBehaviour
     public static BackgroundController CreateInstance(Transform parent, GameObject backgroundCamera,
         Vector2 initialPosition, Vector2 initialSpeed, bool isAutomove)
     {
-        var obj = Instantiate((GameObject)Resources.Load("ItemPrefabs/BackGround"),
+        var go = Instantiate((GameObject)Resources.Load("ItemPrefabs/BackGround"),
             new Vector3(0, 0, 60), Quaternion.identity, parent);
 
-        var bkController = obj.GetComponent<BackgroundController>();
+        var bkController = go.GetComponent<BackgroundController>();
         bkController.setSpeed(initialSpeed);
         bkController.setCoords(initialPosition);
         bkController.setAutoscroll(isAutomove);

@@ -30,9 +30,9 @@ public class CargoBay_InvItemController : InvItemController, IScenarioMember
 
 			// Spawns the barrel below and in front of the ship, with the ship's velocity so it
 			// does not lag behind.
-			Vector3 spaVe = mainController.gameObject.transform.position + new Vector3 (0, -2, 1);
-			GameObject asteroid = UnityEngine.Object.Instantiate (Resources.Load<GameObject> ("ItemPrefabs/LiveBarrel"), spaVe, Quaternion.identity, mainScene.sceneObjects.GetComponent<Transform> ()) as GameObject;
-			asteroid.GetComponent<Rigidbody2D> ().velocity = mainController.gameObject.GetComponent<Rigidbody2D> ().velocity;
+			Vector3 spawnPosition = mainController.gameObject.transform.position + new Vector3 (0, -2, 1);
+			GameObject barrel = UnityEngine.Object.Instantiate (Resources.Load<GameObject> ("ItemPrefabs/LiveBarrel"), spawnPosition, Quaternion.identity, mainScene.sceneObjects.GetComponent<Transform> ());
+			barrel.GetComponent<Rigidbody2D> ().velocity = mainController.gameObject.GetComponent<Rigidbody2D> ().velocity;
 			
 			return PanelItemSoundType.Activation;
 		}

@@ -90,7 +90,7 @@ public class CollectableItem : MonoBehaviour {
 	}
 	public static bool Spawn(MainScene ms, Vector3 pos, string itemIdent, Vector2 initialSpeed) {
 		Transform itemsInWorld = ms.sceneObjects.transform;
-		GameObject d = Instantiate(ms.collectableItemPrefab, pos, Quaternion.identity, itemsInWorld) as GameObject;
+		GameObject d = Instantiate(ms.collectableItemPrefab, pos, Quaternion.identity, itemsInWorld);
 		CollectableItem dcs = d.GetComponent<CollectableItem>();
 		return dcs.Initialize(ms, itemIdent);
 	}

@@ -68,9 +68,9 @@ public class ControlPanelController : MonoBehaviour
 	/// Colours come from packed hex-with-alpha values; the active and inactive tints differ only in
 	/// these constants.
 	/// </summary>
-	protected Color inactiveColor = MyColor.fromHexAlpha(23823792L);
+	protected Color inactiveColor = MyColor.fromHexAlpha(0x016B85B0);
 
-	protected Color activeColor = MyColor.fromHexAlpha(2146762416L);
+	protected Color activeColor = MyColor.fromHexAlpha(0x7FF4FEB0);
 
 	protected CPPage currentPage = CPPage.Info;
 
@@ -112,10 +112,10 @@ public class ControlPanelController : MonoBehaviour
 	/// </summary>
 	private void OnEnable()
 	{
-		MainScene component = Camera.main.GetComponent<MainScene>();
-		if (component != null)
+		MainScene mainScene = Camera.main.GetComponent<MainScene>();
+		if (mainScene != null)
 		{
-			MissionScenarioController missionScenario = component.missionScenario;
+			MissionScenarioController missionScenario = mainScene.missionScenario;
 			if (missionScenario != null)
 			{
 				missionScenario.OnTaskChanged += RefreshMissionText;
@@ -129,10 +129,10 @@ public class ControlPanelController : MonoBehaviour
 		// OnEnable.
 		if (Camera.main != null)
 		{
-			MainScene component = Camera.main.GetComponent<MainScene>();
-			if (component != null)
+			MainScene mainScene = Camera.main.GetComponent<MainScene>();
+			if (mainScene != null)
 			{
-				MissionScenarioController missionScenario = component.missionScenario;
+				MissionScenarioController missionScenario = mainScene.missionScenario;
 				if (missionScenario != null)
 				{
 					missionScenario.OnTaskChanged -= RefreshMissionText;
@@ -165,35 +165,35 @@ public class ControlPanelController : MonoBehaviour
 	/// </summary>
 	public void ShowFastPanel()
 	{
-		List<GameObject> list = new List<GameObject>
+		List<GameObject> slots = new List<GameObject>
 		{
 			fpItem0,
 			fpItem1,
 			fpItem2,
 			fpItem3
 		};
-		foreach (GameObject item in list)
+		foreach (GameObject slot in slots)
 		{
-			GameControl.control.removeChildObjects(item);
+			GameControl.control.removeChildObjects(slot);
 		}
-		// Asks for at most list.Count ids; the loop indexes list by position, so a longer result
+		// Asks for at most slots.Count ids; the loop indexes slots by position, so a longer result
 		// would overrun the four slots.
-		List<int> panel = GameControl.control.playerData.inventory.getPanel(list.Count);
-		int num = 0;
-		foreach (int item2 in panel)
+		List<int> panel = GameControl.control.playerData.inventory.getPanel(slots.Count);
+		int slotIndex = 0;
+		foreach (int itemId in panel)
 		{
-			ShowFastPanelItem(list[num], new Vector2(0f, 0f), new Vector2(96f, 96f), item2);
-			num++;
+			ShowFastPanelItem(slots[slotIndex], new Vector2(0f, 0f), new Vector2(96f, 96f), itemId);
+			slotIndex++;
 		}
 	}
 
 	public GameObject ShowFastPanelItem(GameObject parent, Vector2 center, Vector2 size, int itemId)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(panelItemPrefab, center, Quaternion.identity, parent.transform);
-		FPanelItemController component = gameObject.GetComponent<FPanelItemController>();
-		component.SetData(itemId, center, size, PanelItemPlaceType.Panel);
-		component.OnClick += FastPanelItemClick;
-		return gameObject;
+		GameObject panelItem = Instantiate(panelItemPrefab, center, Quaternion.identity, parent.transform);
+		FPanelItemController itemController = panelItem.GetComponent<FPanelItemController>();
+		itemController.SetData(itemId, center, size, PanelItemPlaceType.Panel);
+		itemController.OnClick += FastPanelItemClick;
+		return panelItem;
 	}
 
 	/// <summary>
@@ -201,8 +201,7 @@ public class ControlPanelController : MonoBehaviour
 	/// </summary>
 	public void FastPanelItemClick(FPanelItemController item)
 	{
-		int itemId = item.itemId;
-		Camera.main.GetComponent<MainScene>().activeItemActionClick(itemId, item.gameObject);
+		Camera.main.GetComponent<MainScene>().activeItemActionClick(item.itemId, item.gameObject);
 		ShowFastPanel();
 	}
 
@@ -211,47 +210,47 @@ public class ControlPanelController : MonoBehaviour
 	/// </summary>
 	public void ShowCurrentPage()
 	{
-		bool[] array = new bool[5];
-		for (int i = 0; i < array.Length; i++)
+		bool[] pageActive = new bool[5];
+		for (int i = 0; i < pageActive.Length; i++)
 		{
-			array[i] = false;
+			pageActive[i] = false;
 		}
 		switch (currentPage)
 		{
 		case CPPage.Info:
-			array[0] = true;
+			pageActive[0] = true;
 			break;
 		case CPPage.Mission:
-			array[1] = true;
+			pageActive[1] = true;
 			break;
 		case CPPage.Equipment:
-			array[2] = true;
+			pageActive[2] = true;
 			break;
 		case CPPage.CargoBay:
-			array[3] = true;
+			pageActive[3] = true;
 			break;
 		case CPPage.Settings:
-			array[4] = true;
+			pageActive[4] = true;
 			break;
 		default:
-			array[0] = true;
+			pageActive[0] = true;
 			break;
 		}
-		pageCSPInfo.SetActive(array[0]);
-		pageCSPMission.SetActive(array[1]);
-		pageCSPEquipment.SetActive(array[2]);
-		pageCSPCargoBay.SetActive(array[3]);
-		pageCSPSettings.SetActive(array[4]);
-		btnCSPInfo.GetComponent<Image>().sprite = (array[0] ? activeTabImage : inactiveTabImage);
-		btnCSPInfo_icon.GetComponent<Image>().color = (array[0] ? activeColor : inactiveColor);
-		btnCSPMission.GetComponent<Image>().sprite = (array[1] ? activeTabImage : inactiveTabImage);
-		btnCSPMission_icon.GetComponent<Image>().color = (array[1] ? activeColor : inactiveColor);
-		btnCSPEquipment.GetComponent<Image>().sprite = (array[2] ? activeTabImage : inactiveTabImage);
-		btnCSPEquipment_icon.GetComponent<Image>().color = (array[2] ? activeColor : inactiveColor);
-		btnCSPCargoBay.GetComponent<Image>().sprite = (array[3] ? activeTabImage : inactiveTabImage);
-		btnCSPCargoBay_icon.GetComponent<Image>().color = (array[3] ? activeColor : inactiveColor);
-		btnCSPSettings.GetComponent<Image>().sprite = (array[4] ? activeTabImage : inactiveTabImage);
-		btnCSPSettings_icon.GetComponent<Image>().color = (array[4] ? activeColor : inactiveColor);
+		pageCSPInfo.SetActive(pageActive[0]);
+		pageCSPMission.SetActive(pageActive[1]);
+		pageCSPEquipment.SetActive(pageActive[2]);
+		pageCSPCargoBay.SetActive(pageActive[3]);
+		pageCSPSettings.SetActive(pageActive[4]);
+		btnCSPInfo.GetComponent<Image>().sprite = (pageActive[0] ? activeTabImage : inactiveTabImage);
+		btnCSPInfo_icon.GetComponent<Image>().color = (pageActive[0] ? activeColor : inactiveColor);
+		btnCSPMission.GetComponent<Image>().sprite = (pageActive[1] ? activeTabImage : inactiveTabImage);
+		btnCSPMission_icon.GetComponent<Image>().color = (pageActive[1] ? activeColor : inactiveColor);
+		btnCSPEquipment.GetComponent<Image>().sprite = (pageActive[2] ? activeTabImage : inactiveTabImage);
+		btnCSPEquipment_icon.GetComponent<Image>().color = (pageActive[2] ? activeColor : inactiveColor);
+		btnCSPCargoBay.GetComponent<Image>().sprite = (pageActive[3] ? activeTabImage : inactiveTabImage);
+		btnCSPCargoBay_icon.GetComponent<Image>().color = (pageActive[3] ? activeColor : inactiveColor);
+		btnCSPSettings.GetComponent<Image>().sprite = (pageActive[4] ? activeTabImage : inactiveTabImage);
+		btnCSPSettings_icon.GetComponent<Image>().color = (pageActive[4] ? activeColor : inactiveColor);
 	}
 
 	/// <summary>
@@ -365,10 +364,10 @@ public class ControlPanelController : MonoBehaviour
 	public void RefreshMissionText(MissionSubTask st)
 	{
 		string text = string.Empty;
-		MainScene component = Camera.main.GetComponent<MainScene>();
-		if (component != null)
+		MainScene mainScene = Camera.main.GetComponent<MainScene>();
+		if (mainScene != null)
 		{
-			MissionScenarioController missionScenario = component.missionScenario;
+			MissionScenarioController missionScenario = mainScene.missionScenario;
 			if (missionScenario != null)
 			{
 				text = text + "\n<size=24>" + missionScenario.GetMainTask() + "</size>\n\n";
@@ -376,7 +375,7 @@ public class ControlPanelController : MonoBehaviour
 				{
 					MissionSubTask missionSubTask = missionScenario.subtasks[key];
 					// The leading sprite marks whether the subtask is mandatory.
-					text += ((!missionSubTask.isMandatory) ? "<sprite=0>" : "<sprite=2>");
+					text += (missionSubTask.isMandatory ? "<sprite=2>" : "<sprite=0>");
 					string str = "<indent=28>" + missionSubTask.GetName() + "<pos=80%>";
 					// A negative current count marks the task as disabled, shown greyed with its
 					// own icon.

@@ -42,8 +42,7 @@ public class DragTest : MonoBehaviour
 			// with sample spacing; Update later divides it by Time.deltaTime.
 			currentSpeed = (cP - lastPos) * deltaTime;
 
-			Vector2 avgSpd;
-			avgSpd = AddSpeedSample(currentSpeed);
+			AddSpeedSample(currentSpeed);
 
 			lastPos = cP;
 		}
@@ -98,7 +97,7 @@ public class DragTest : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only unsubscribes; the shown code never subscribes these handlers, and removing an absent
+	/// Only unsubscribes; nothing subscribes these handlers, and removing an absent
 	/// handler is a no-op.
 	/// </summary>
 	void OnDisable()
@@ -138,8 +137,7 @@ public class DragTest : MonoBehaviour
 			prevSampleTime = nowTime;
 			currentSpeed = (currentPos - lastPos) * deltaTime;
 			
-			Vector2 avgSpd;
-			avgSpd = AddSpeedSample(currentSpeed);
+			AddSpeedSample(currentSpeed);
 			lastPos = currentPos;
 		}
 		

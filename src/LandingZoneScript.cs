@@ -275,7 +275,7 @@ public class LandingZoneScript : MonoBehaviour, IScenarioMember
                 if (pseudoRandom.Next(0, 1000) < smallIskraProb)
                 {
                     int curisk = pseudoRandom.Next(1, 3);
-                    rightSmallIskra.GetComponent<SpriteRenderer>().sprite = (curisk == 1 ? iskra_1 : (curisk == 2 ? iskra_2 : iskra_3)); ;
+                    rightSmallIskra.GetComponent<SpriteRenderer>().sprite = (curisk == 1 ? iskra_1 : (curisk == 2 ? iskra_2 : iskra_3));
                 }
                 else
                 {
@@ -295,7 +295,7 @@ public class LandingZoneScript : MonoBehaviour, IScenarioMember
                 if (pseudoRandom.Next(0, 1000) < bigIskraProb)
                 {
                     int curisk = pseudoRandom.Next(1, 3);
-                    leftBigIskra.GetComponent<SpriteRenderer>().sprite = (curisk == 1 ? iskra_1 : (curisk == 2 ? iskra_2 : iskra_3)); ;
+                    leftBigIskra.GetComponent<SpriteRenderer>().sprite = (curisk == 1 ? iskra_1 : (curisk == 2 ? iskra_2 : iskra_3));
                 }
                 else
                 {
@@ -304,7 +304,7 @@ public class LandingZoneScript : MonoBehaviour, IScenarioMember
                 if (pseudoRandom.Next(0, 1000) < bigIskraProb)
                 {
                     int curisk = pseudoRandom.Next(1, 3);
-                    rightBigIskra.GetComponent<SpriteRenderer>().sprite = (curisk == 1 ? iskra_1 : (curisk == 2 ? iskra_2 : iskra_3)); ;
+                    rightBigIskra.GetComponent<SpriteRenderer>().sprite = (curisk == 1 ? iskra_1 : (curisk == 2 ? iskra_2 : iskra_3));
                 }
                 else
                 {

@@ -76,20 +76,20 @@ public class LaserCannon_InvItemController : InvItemController {
     public void addLaserBeam(Vector2 a0, Vector2 a1, Color c1, Color c2,
                              Vector2 hitnormal, GameObject kicked, GameObject follow) {
         Transform content = mainScene.sceneObjects.GetComponent<Transform>();
-        GameObject asteroid = Object.Instantiate(Resources.Load<GameObject>("ItemPrefabs/LaserRay"), Vector3.zero, Quaternion.identity) as GameObject;
-        LaserRayController LRC = asteroid.GetComponent<LaserRayController>();
+        GameObject ray = Object.Instantiate(Resources.Load<GameObject>("ItemPrefabs/LaserRay"), Vector3.zero, Quaternion.identity);
+        LaserRayController LRC = ray.GetComponent<LaserRayController>();
         LRC.startRay(a0, a1, c1, c2, hitnormal, kicked, follow);
-        asteroid.GetComponent<Transform>().SetParent(content);
+        ray.GetComponent<Transform>().SetParent(content);
 
         // Set after startRay, so the ray has no parent controller while starting.
-        asteroid.GetComponent<LaserRayController>().parentController = this;
+        ray.GetComponent<LaserRayController>().parentController = this;
     }
 
 	public void addBulletBoom(Vector3 point, Vector2 hitnormal, float power, int bulletType, GameObject kickedObject) {
 		Transform content = mainScene.sceneObjects.GetComponent<Transform>();
-		GameObject asteroid = Object.Instantiate (Resources.Load<GameObject> ("ItemPrefabs/LaserBeamBoom"), Vector3.zero, Quaternion.identity) as GameObject;
-		asteroid.GetComponent<Transform>().SetParent(content);
-		asteroid.GetComponent<LaserBoomController>().startBoom(point, hitnormal, power, kickedObject);
+		GameObject boom = Object.Instantiate (Resources.Load<GameObject> ("ItemPrefabs/LaserBeamBoom"), Vector3.zero, Quaternion.identity);
+		boom.GetComponent<Transform>().SetParent(content);
+		boom.GetComponent<LaserBoomController>().startBoom(point, hitnormal, power, kickedObject);
 	}
 
 }

@@ -196,7 +196,7 @@ public class MainController : MonoBehaviour
 		if (boomPrefab != null)
 		{
 			Transform scene = Camera.main.GetComponent<MainScene>().sceneObjects.transform;
-			GameObject go = (GameObject)Instantiate(boomPrefab, transform.position, Quaternion.identity, scene);
+			GameObject go = Instantiate(boomPrefab, transform.position, Quaternion.identity, scene);
 			Boom boom = go.GetComponent<Boom>();
 			boom.OnHidden += hideShip;
 			boom.StartBoom();

@@ -254,7 +254,6 @@ public class MainScene : MonoBehaviour
 				{
 					mp.Start("ScenarioObject");
 					String tmp_name = mo.name;
-					IScenarioMember sm = null;
 					// A layer-10 object with no tile is either a spawn area or a plain scenario
 					// element. Tiled objects on this layer are created only for the two hint tile
 					// names; any other tile name is skipped.
@@ -271,7 +270,6 @@ public class MainScene : MonoBehaviour
 						{
 							GameObject go = Instantiate(scenarioElementPrefab, parent);
 							mo.SetWorldTransform(go.transform, -11.0f);
-							sm = (IScenarioMember)go.GetComponent<ScenarioElement>();
 							go.GetComponent<ScenarioElement>().mapName = tmp_name;
 							sc.AddObject(go.GetComponent<ScenarioElement>());
 						}
@@ -280,7 +278,6 @@ public class MainScene : MonoBehaviour
 					{
 						GameObject go = Instantiate(mo.tile.Name == "hint_vertical" ? scenarioHintVPrefab : scenarioHintHPrefab, parent);
 						mo.SetWorldTransform(go.transform, -11.0f);
-						sm = (IScenarioMember)go.GetComponent<ScenarioHintController>();
 						go.GetComponent<ScenarioHintController>().mapName = tmp_name;
 						sc.AddObject(go.GetComponent<ScenarioHintController>());
 					}
@@ -317,7 +314,7 @@ public class MainScene : MonoBehaviour
 								lfc.offTimeMin = mo.getPropertyFloat("OffTimeMin", 0.0f);
 								lfc.onTimeMax = mo.getPropertyFloat("OnTimeMax", 6.0f);
 								lfc.offTimeMax = mo.getPropertyFloat("OffTimeMax", 0.0f);
-								lfc.isOn = mo.getPropertyInt("IsLight", 1) == 0 ? false : true;
+								lfc.isOn = mo.getPropertyInt("IsLight", 1) != 0;
 								go.SetActive(lfc.isOn);
 
 								flgToPlace = false;
@@ -350,7 +347,7 @@ public class MainScene : MonoBehaviour
 								lfc.offTimeMin = mo.getPropertyFloat("OffTimeMin", 0.0f);
 								lfc.onTimeMax = mo.getPropertyFloat("OnTimeMax", 6.0f);
 								lfc.offTimeMax = mo.getPropertyFloat("OffTimeMax", 0.0f);
-								lfc.isOn = mo.getPropertyInt("IsLight", 1) == 0 ? false : true;
+								lfc.isOn = mo.getPropertyInt("IsLight", 1) != 0;
 								go.SetActive(lfc.isOn);
 
 								flgToPlace = false;
@@ -1029,7 +1026,7 @@ public class MainScene : MonoBehaviour
 
 	public bool AddFollower(
 		string ident, 
-		GameObject go, UnityEngine.
+		GameObject go,
 		Color color, 
 		float size)
 	{
@@ -1037,7 +1034,7 @@ public class MainScene : MonoBehaviour
 		if (!followers.ContainsKey(ident))
 		{
 			GameObject fGo = 
-				(GameObject)Instantiate((UnityEngine.Object)
+				Instantiate(
 					followerPrefab, 
 					transform.position, 
 					Quaternion.identity, 

@@ -66,8 +66,7 @@ public class MissionReportController : MonoBehaviour {
 			GameControl.control.FillTextTemplates(reportTexts);
 			return;
 		}
-        bool m_success = report.isSuccess;
-        if (m_success) {
+        if (report.isSuccess) {
             missionOverlay.SetActive(true);
             missionFailedBlock.SetActive(false);
             missionSuccessBlock.SetActive(true);
@@ -76,7 +75,7 @@ public class MissionReportController : MonoBehaviour {
             // roughly 7 s, and Update counts it down.
             startSuccessLoop = successJingle.GetComponent<AudioSource>().clip.length-4.998f;
             String text = String.Empty;
-            String text2 = String.Empty;
+            String optionalRows = String.Empty;
             float mandatoryTotal = 0;
             float optionalTotal = 0;
             foreach (String id in report.subtasks.Keys) {
@@ -87,18 +86,18 @@ public class MissionReportController : MonoBehaviour {
                     mandatoryTotal += st.award;
                     optionalTotal += st.award;
                 } else if (st.is_completed) {
-                    text2 += "<sprite=3> " +st.GetName()+ "<pos=60%>"+ShowMoney(st.award,true)+"</pos>\n";
+                    optionalRows += "<sprite=3> " +st.GetName()+ "<pos=60%>"+ShowMoney(st.award,true)+"</pos>\n";
                     optionalTotal += st.award;
                 } else {
-                    text2 += "<sprite=1> " +st.GetName()+ "<pos=60%>-</pos>\n";
+                    optionalRows += "<sprite=1> " +st.GetName()+ "<pos=60%>-</pos>\n";
                 }
             }
             // The bonus time row is always shown with a dash and adds nothing to the total.
-            text2 += "<sprite=0> [[Report.BonusTime]]<pos=60%>-</pos>\n";
+            optionalRows += "<sprite=0> [[Report.BonusTime]]<pos=60%>-</pos>\n";
 
-            // The main task row comes first, ahead of the optional rows gathered in text2.
+            // The main task row comes first, ahead of the optional rows gathered in optionalRows.
             text += "<sprite=3> [[Report.MainTask]]<pos=60%>" + ShowMoney(mandatoryTotal,true)+" <sprite=6> +50</pos>\n\n";
-            text += text2;
+            text += optionalRows;
 
             missionSuccessText.GetComponent<TextMeshProUGUI>().text = GameControl.control.ReplaceTags(text);
             missionSuccessTotalText.GetComponent<TextMeshProUGUI>().text = GameControl.control.ReplaceTags("[[Report.Total]]: " + ShowMoney(optionalTotal,true));

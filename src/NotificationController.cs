@@ -28,7 +28,7 @@ public class TextNotification {
         Color[] clrs = getColors(nc);
         this.gameObject.GetComponent<Text>().text = str;
         this.gameObject.GetComponent<Text>().color = clrs[0];
-        (this.gameObject.GetComponent<Outline>() as Shadow).effectColor = clrs[1];
+        this.gameObject.GetComponent<Outline>().effectColor = clrs[1];
         this.gameObject.GetComponent<RectTransform>().localPosition = new Vector3(offset.x, offset.y, 0);
     }
 

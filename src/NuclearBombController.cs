@@ -93,7 +93,7 @@ public class NuclearBombController : MonoBehaviour {
     }
 
     /// <summary>
-    /// maxSelfMinedTime is set but not read anywhere shown.
+    /// maxSelfMinedTime is set but not read anywhere.
     /// </summary>
     public void selfMine() {
         this.maxSelfMinedTime = Time.time + 20f;

@@ -76,7 +76,7 @@ public class NuclearMiner_InvItemController : InvItemController
 			// The bomb is spawned one unit below the ship and one unit along z, under
 			// sceneObjects.
 			Vector3 startPosition = mainController.gameObject.transform.position + new Vector3(0f, -1f, 1f);
-			GameObject nuclearBomb = (GameObject)Object.Instantiate (Resources.Load<GameObject> ("ItemPrefabs/NuclearBomb"), startPosition, Quaternion.identity, mainScene.sceneObjects.GetComponent<Transform> ());
+			GameObject nuclearBomb = Object.Instantiate (Resources.Load<GameObject> ("ItemPrefabs/NuclearBomb"), startPosition, Quaternion.identity, mainScene.sceneObjects.GetComponent<Transform> ());
 			
 			// It inherits the ship's velocity plus one unit per second downward, so it drops away
 			// from the ship.

@@ -48,26 +48,26 @@ public class PerfectPixel : MonoBehaviour {
 
     void UpdateOrthoSize()
 	{
-        float width = Screen.height;
+        float height = Screen.height;
         lastSize = Screen.height;
         lastWidth = Screen.width;
         camera_ppu = 32;
         // Aims for 32 pixels per unit: a 480 pixel tall screen gives 480 / 64 = 7.5 units of
         // half-height.
-        float ort = width / (camera_ppu * 2.0f);
+        float ort = height / (camera_ppu * 2.0f);
         // Small screens keep at least 7.5 units visible and lower the pixels per unit to fit, so
         // 400 pixels gives 400 / 15 ≈ 26.7.
         if (ort < 7.5f)
         {
             ort = 7.5f;
-            camera_ppu = width / (ort * 2.0f);
+            camera_ppu = height / (ort * 2.0f);
         }
         else if(ort > 18)
         {
             // Tall screens switch to 64 pixels per unit, so 1440 pixels gives 11.25 instead of
             // 22.5.
             camera_ppu = 64;
-            ort = width / (camera_ppu * 2.0f);
+            ort = height / (camera_ppu * 2.0f);
         }
         GetComponent<Camera>().orthographicSize = ort;
         // The background camera takes the same size so both layers stay in scale.

@@ -73,16 +73,16 @@ public class TiledMap {
 	}
 
 	public Color getPropertyColor( string pname, Color defaultValue ) {
-		Color r_flt=defaultValue;
-		if(properties.ContainsKey(pname) && ColorUtility.TryParseHtmlString( properties[pname], out r_flt )) {
+		Color r_color=defaultValue;
+		if(properties.ContainsKey(pname) && ColorUtility.TryParseHtmlString( properties[pname], out r_color )) {
 			// The parser reads eight digits as RRGGBBAA, and this rotation makes the first byte
 			// the alpha. Example: "#80FF0000" parses to (0.5, 1, 0, 0) and comes out as red with
 			// alpha 0.5.
-			r_flt = new Color(r_flt.g,r_flt.b,r_flt.a,r_flt.r);
+			r_color = new Color(r_color.g,r_color.b,r_color.a,r_color.r);
 		} else {
-			r_flt = defaultValue;
+			r_color = defaultValue;
 		}
-		return r_flt;
+		return r_color;
 	}
 
 	public GameTile GetTileFromTilesets(int n) {
@@ -245,18 +245,16 @@ public class TiledMap {
 							MapObject mo = new MapObject();
 							// Pixels become world units through ppu, and y is negated so rows run
 							// downward. Example: 32-pixel tiles at rx 3, ry 2 give (3, -2).
-							mo.x = (float)TileWidth*rx/this.ppu;
-							mo.y = -(float)TileHeight*ry/this.ppu;
+							mo.x = TileWidth*rx/this.ppu;
+							mo.y = -TileHeight*ry/this.ppu;
 							// Each later cell sits 0.0001 nearer, so cell 100 gets z -0.01.
-							mo.z = ((float)-k*0.0001f);  // need for sprite depth sort
+							mo.z = -k*0.0001f;  // need for sprite depth sort
 							
 							mo.mapType = string.Empty; // not known
 							mo.name = string.Empty; // not known
 							mo.layer = ltype;
 
-							GameTile r_ts = GetTileFromTilesets(t_gid);
-
-							mo.tile = r_ts;
+							mo.tile = GetTileFromTilesets(t_gid);
 							this.mapObjects.Add(mo);
 
 							// set start position
@@ -265,8 +263,8 @@ public class TiledMap {
 								// 32-pixel tiles gives (3.5, -1.5). The match is on the map gid,
 								// so it depends on the tileset's firstgid. If several cells hold
 								// it, in any layer, the last one read wins.
-								this.startX = (mo.x+((float)TileWidth/this.ppu)/2f);
-								this.startY = (mo.y+((float)TileHeight/this.ppu)/2f);
+								this.startX = (mo.x+(TileWidth/this.ppu)/2f);
+								this.startY = (mo.y+(TileHeight/this.ppu)/2f);
 							}
 
 						}

@@ -102,7 +102,6 @@ public class TouchPadState {
 	}
 
 	public Vector2 GetCurrentSpeed() {
-		Vector2 speed = avgSpeed * velocityCoeff;
-		return speed;
+		return avgSpeed * velocityCoeff;
 	}
 }

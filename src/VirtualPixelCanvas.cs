@@ -89,7 +89,7 @@ public class VirtualPixelCanvas : MonoBehaviour {
     /// Returns coordinates of resized UI element relative to this canvas.
     /// </summary>
     public Rect getPixelCoords(GameObject element) {
-        Transform rootCanvasTransform = this.gameObject.transform;
+        Transform canvasTransform = this.gameObject.transform;
         Transform elementTransform = element.transform;
 
 
@@ -100,7 +100,7 @@ public class VirtualPixelCanvas : MonoBehaviour {
 
         // Each parent maps the child's anchor range into its own range, up to this canvas. Only
         // anchors are read, so the result matches layouts whose offsets are zero.
-        while (elementTransform != rootCanvasTransform) {
+        while (elementTransform != canvasTransform) {
             if (elementTransform == null) {
                 // An element outside this canvas yields an empty rect instead of walking past the
                 // root.
@@ -141,11 +141,11 @@ public class VirtualPixelCanvas : MonoBehaviour {
     /// </summary>
     public void setElementRelativePosition(GameObject element, Vector2 pos, Vector2 size) {
         RectTransform rt = element.GetComponent<RectTransform>();
-        Transform rootCanvasTransform = this.transform;
+        Transform canvasTransform = this.transform;
 
         Transform parentTransform = element.GetComponent<Transform>().parent;
         Rect coords;
-        if (parentTransform != null && parentTransform != rootCanvasTransform) {
+        if (parentTransform != null && parentTransform != canvasTransform) {
             // If parent transform is specified, then it will calculate size of parent
             // to calculate correctly coordinates of new element to avoid accumulation of float errors.
             coords = getPixelCoords(parentTransform.gameObject);

@@ -196,11 +196,11 @@ public class Boom : MonoBehaviour {
 						Vector2 objPos = new Vector2(obj.transform.position.x,obj.transform.position.y);
 						// Calc final relative
 						Vector2 relative = objPos-currentPos;
-						float normalized = relative.magnitude;
+						float distance = relative.magnitude;
 						// The impulse falls off as the square of the remaining distance: 100 at
 						// the centre, 25 at 4 units, 0 from 8 units outward. An object exactly at
 						// the centre gets no push because its direction is zero.
-						Vector2 final = boomForce*relative.normalized*(Mathf.Pow(Mathf.Clamp01(1f-normalized/boomRadius),2));
+						Vector2 final = boomForce*relative.normalized*(Mathf.Pow(Mathf.Clamp01(1f-distance/boomRadius),2));
 						// Add force
 						rb.AddForce(final,ForceMode2D.Impulse);
 					}
