@@ -284,8 +284,7 @@ public static partial class Scenes
 
 	static GameObject TabIcon(GameObject tab)
 	{
-		GameObject go = Picture(tab.name + "_icon", tab.transform);
-		return go;
+		return Picture(tab.name + "_icon", tab.transform);
 	}
 
 	// A fast panel slot: icon, amount, switched-on mark; its Button calls OnBtnClick. Named Fast_<item> once shown.

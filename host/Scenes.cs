@@ -43,7 +43,7 @@ public static partial class Scenes
 	public static GameObject Canvas()
 	{
 		GameObject canvas = Ui("Canvas", null);
-		((RectTransform)canvas.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+		((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
 		return canvas;
 	}
 

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The mission scene (issue 8), played through the host's commands on the game's data (map mission1), the ship flown
+// The mission scene, played through the host's commands on the game's data (map mission1), the ship flown
 // with the arrow keys as a player flies it. On the floor (y -54): the barrel at x 4, the landing zone lz1 at x 10 (the
 // ship stands there at y -52.7), hint1 at x 15, the drop zone dz1 over x 18..24. The area "field" over x 26..40 holds
 // the crystals of spawn1 at (30, -48) and (36, -48) and of spawn2 at (33, -44); a cache of 22 batteries floats at
@@ -121,7 +121,7 @@ public class MissionTests
 
 	static MissionReportController Report { get { return Scene.missionReportController.GetComponent<MissionReportController>(); } }
 
-	// ---- jobs ----
+	// ---- what the player does ----
 
 	[Fact]
 	public void MissionStartsAndShipArrivesThroughLandingZone()

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The start of the game and the start menu (issue 6), played through the host's commands.
+// The start of the game and the start menu, played through the host's commands.
 public class StartMenuTests
 {
 	static string SaveFile { get { return Path.Combine(Application.persistentDataPath, "800efv0237.bin"); } }

@@ -7,17 +7,14 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public float time;
-		public bool isPlaying;
 
 		public void Play()
 		{
 			time = 0f;
-			isPlaying = true;
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
 		}
 	}
 }
