@@ -87,8 +87,8 @@ public class FollowerController : MonoBehaviour
 				shown = true;
 				float halfW = Screen.width / 2;
 				float halfH = Screen.height / 2;
-				float awayFromScreen = 35;
-				float awayFromScreen2 = 35;
+				float awayFromScreenL = 35;
+				float awayFromScreenB = 35;
 				float awayFromScreenR = Screen.width - 35;
 				float awayFromScreenT = Screen.height - 70;
 				float x = 0;
@@ -97,9 +97,9 @@ public class FollowerController : MonoBehaviour
 
 				// area of corners between quarters
 				float angBoundRight = Mathf.Atan2(awayFromScreenT - halfH, awayFromScreenR - halfW);
-				float angBoundTop = Mathf.Atan2(awayFromScreenT - halfH, awayFromScreen - halfW);
-				float angBoundLeft = Mathf.Atan2(awayFromScreen2 - halfH, awayFromScreen - halfW);
-				float angBoundBottom = Mathf.Atan2(awayFromScreen2 - halfH, awayFromScreenR - halfW);
+				float angBoundTop = Mathf.Atan2(awayFromScreenT - halfH, awayFromScreenL - halfW);
+				float angBoundLeft = Mathf.Atan2(awayFromScreenB - halfH, awayFromScreenL - halfW);
+				float angBoundBottom = Mathf.Atan2(awayFromScreenB - halfH, awayFromScreenR - halfW);
 
 				// The band is picked by the target's direction from the centre, and the arrow is
 				// projected onto that inset edge.
@@ -118,13 +118,13 @@ public class FollowerController : MonoBehaviour
 					gObj.GetComponent<RectTransform>().localPosition = (new Vector3(x, y, z) - middle) / pixelsScale;
 				}
 				else if (angScr >= angBoundTop && angScr < Mathf.PI || (angScr < angBoundLeft && angScr > -Mathf.PI)) {
-					x = awayFromScreen;
-					y = (awayFromScreen - halfW) * Mathf.Tan(angScr) + halfH;
+					x = awayFromScreenL;
+					y = (awayFromScreenL - halfW) * Mathf.Tan(angScr) + halfH;
 					gObj.GetComponent<RectTransform>().localPosition = (new Vector3(x, y, z) - middle) / pixelsScale;
 				}
 				else if (angScr >= angBoundLeft && angScr < angBoundBottom) {
-					y = awayFromScreen2;
-					x = (awayFromScreen2 - halfH) / Mathf.Tan(angScr) + halfW;
+					y = awayFromScreenB;
+					x = (awayFromScreenB - halfH) / Mathf.Tan(angScr) + halfW;
 					gObj.GetComponent<RectTransform>().localPosition = (new Vector3(x, y, z) - middle) / pixelsScale;
 				}
 				else {

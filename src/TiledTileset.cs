@@ -245,7 +245,7 @@ public class TiledTileset {
 
 			// set slopes
 			Rect tilebounds = new Rect(gtl.X, gtl.Y, gtl.Width, gtl.Height);
-			int maxSlopeInContractId=-1;
+			int slopeInTileId=-1;
 			for(int slId=0; slId<tileslopes.Count; slId++) {
 				// Rect.Contains excludes the far edges, so the corners are pulled in by 0.01 to
 				// accept a slope that fills its tile exactly. The first slope found inside the
@@ -256,13 +256,13 @@ public class TiledTileset {
 					tilebounds.Contains(new Vector2(tileslopes[slId].bounds.x+0.01f, tileslopes[slId].bounds.y+tileslopes[slId].bounds.height-0.01f)) &&
 					tilebounds.Contains(new Vector2(tileslopes[slId].bounds.x+tileslopes[slId].bounds.width-0.01f, tileslopes[slId].bounds.y+tileslopes[slId].bounds.height-0.01f))
 				) {
-					maxSlopeInContractId = slId; 
+					slopeInTileId = slId; 
 					break;
 				}
 			}
-			if(maxSlopeInContractId>=0) {
+			if(slopeInTileId>=0) {
 				gtl.is_edge_collider = true;
-				gtl.egde_collider_points = tileslopes[maxSlopeInContractId].getPoints(gtl, this.ppu);
+				gtl.egde_collider_points = tileslopes[slopeInTileId].getPoints(gtl, this.ppu);
 			}
 			this.gameTiles.Add(gtl);
 			
@@ -429,7 +429,7 @@ public class TiledTileset {
 
 				// set slopes
 				Rect tilebounds = new Rect(gtl.X, gtl.Y, gtl.Width, gtl.Height);
-				int maxSlopeInContractId=-1;
+				int slopeInTileId=-1;
 				for(int slId=0; slId<tileslopes.Count; slId++) {
 					if(
 						tilebounds.Contains(new Vector2(tileslopes[slId].bounds.x+0.01f, tileslopes[slId].bounds.y+0.01f)) &&
@@ -437,13 +437,13 @@ public class TiledTileset {
 						tilebounds.Contains(new Vector2(tileslopes[slId].bounds.x+0.01f, tileslopes[slId].bounds.y+tileslopes[slId].bounds.height-0.01f)) &&
 						tilebounds.Contains(new Vector2(tileslopes[slId].bounds.x+tileslopes[slId].bounds.width-0.01f, tileslopes[slId].bounds.y+tileslopes[slId].bounds.height-0.01f))
 					) {
-						maxSlopeInContractId = slId; 
+						slopeInTileId = slId; 
 						break;
 					}
 				}
-				if(maxSlopeInContractId>=0) {
+				if(slopeInTileId>=0) {
 					gtl.is_edge_collider = true;
-					gtl.egde_collider_points = tileslopes[maxSlopeInContractId].getPoints(gtl, ppu);
+					gtl.egde_collider_points = tileslopes[slopeInTileId].getPoints(gtl, ppu);
 				}
 				this.gameTiles.Add(gtl);
 			}
